@@ -1,0 +1,116 @@
+namespace Tridion.ContentManager.ContentManagement.Fields
+{
+    using System;
+    using System.Xml;
+
+    using Tridion;
+
+    /// <summary>
+    /// Defines the ListType used for the field. Storing this information here to allow for easy extension at a later date.
+    /// </summary>
+    public enum ListType
+    {
+        /// <summary>
+        /// The field is not set as a list.
+        /// </summary>
+        None,
+        /// <summary>
+        /// The field is set as a choice of values (looks like a Select in the ui).
+        /// </summary>
+        Choice,
+        /// <summary>
+        /// The field is set as a multiple set (looks like a MultiSelect in the ui). 
+        /// </summary>
+        MultipleSet,
+        /// <summary>
+        /// The field is set as a bag (looks like a MultiSelect in the ui) where the order is unimportant
+        /// </summary>
+        Bag
+    }
+
+    /// <summary>
+    /// Contains the List Definition for a Text Schema Field.
+    /// </summary>
+    public class ListDefinition
+    {
+        // Private/internal fields
+
+        #region Private/internal fields
+
+        private ListType _type;
+        /// <summary>
+        /// Not read or written by this class; owners set it from the field's Size element.
+        /// </summary>
+        private int _height;
+
+        #endregion
+
+        // Constructor
+
+        #region Constructor
+
+        /// <summary>
+        /// Instantiates a new ListDefinition.
+        /// </summary>
+        internal ListDefinition()
+        { }
+
+        #endregion
+
+        // Public properties
+
+        #region Public properties
+
+        /// <summary>
+        /// Gets or sets the Type of List.
+        /// </summary>
+        public ListType Type
+        {
+            get { return _type; }
+            set { _type = value; }
+        }
+
+        /// <summary>
+        /// Gets or sets the Height of the List.
+        /// </summary>
+        public int Height
+        {
+            get { return _height; }
+            set { _height = value; }
+        }
+        #endregion
+
+        // Internal methods
+
+        #region Private/internal methods
+
+        internal virtual void ReadFromElement(XmlElement listElement)
+        {
+            // Matching is case-insensitive, so "choice" and "Choice" both parse; a missing
+            // attribute gives an empty string, which Enum.Parse rejects with ArgumentException.
+            string typeString = listElement.GetAttribute("Type");
+            _type = (ListType)Enum.Parse(typeof(ListType), typeString, true);
+        }
+        /// <summary>
+        /// Returns null and writes nothing for ListType.None, so callers must check the result
+        /// before adding entries.
+        /// </summary>
+        internal virtual XmlElement WriteToElement(XmlElement parentElement)
+        {
+            if (_type == ListType.None)
+                return null;
+
+            XmlDocument xmlDoc = parentElement.OwnerDocument;
+
+            XmlElement listElement = XmlUtilities.CreateTcmElement(xmlDoc, "List");
+            // The type is written in lower case, for example MultipleSet becomes "multipleset";
+            // ReadFromElement accepts this because its parse ignores case.
+            string typeString = _type.ToString().ToLower();
+            listElement.SetAttribute("Type", typeString);
+            parentElement.AppendChild(listElement);
+            return listElement;
+        }
+
+        #endregion
+    }
+}
