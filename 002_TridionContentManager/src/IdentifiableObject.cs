@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 using Tridion.ContentManager.Interop;
 using Tridion.ContentManager.Interop.TDSBL;
-
+using TDSDefines = Tridion.ContentManager.Interop.TDSDefines;
 using Tridion.Localization;
 
 namespace Tridion.ContentManager
@@ -99,10 +99,10 @@ namespace Tridion.ContentManager
 			_userContext = session.UserContext;
 			_nsManager = Tridion.XmlUtilities.GetNamespaceManager();
 
-			if(xmlRepresentation.NamespaceURI != "http://www.cms.example/ContentManager/5.0")
+			if(xmlRepresentation.NamespaceURI != "http://www.tridion.com/ContentManager/5.0")
 			{
 				string message = "msgUnexpectedNamespaceURI";
-				object[] args = new object[] { xmlRepresentation.NamespaceURI, "http://www.cms.example/ContentManager/5.0" };
+				object[] args = new object[] { xmlRepresentation.NamespaceURI, "http://www.tridion.com/ContentManager/5.0" };
 				throw new KernelException( new LocalizableMessage(message, args), TcmErrorCode.UnexpectedRootElement, LogCategory.Data);
 			}
 
@@ -112,7 +112,7 @@ namespace Tridion.ContentManager
 			// the caller's XML do not affect it.
 			XmlElement rootElement = (XmlElement) _loadedState.ImportNode(xmlRepresentation, true);
 			_loadedState.AppendChild(rootElement);
-			_loadedStateDataElement = rootElement["Data", "http://www.cms.example/ContentManager/5.0"];
+			_loadedStateDataElement = rootElement["Data", "http://www.tridion.com/ContentManager/5.0"];
 			if(_loadedStateDataElement == null)
 			{
 				string message = "msgXmlElementNotFound";
@@ -287,7 +287,7 @@ namespace Tridion.ContentManager
 			
 			// This assumes every loaded or default document has a Data element. The XML
 			// constructor checks for it, but this path does not.
-			_loadedStateDataElement = (XmlElement) _loadedState.DocumentElement["Data", "http://www.cms.example/ContentManager/5.0"];
+			_loadedStateDataElement = (XmlElement) _loadedState.DocumentElement["Data", "http://www.tridion.com/ContentManager/5.0"];
 		}
 
 		/// <summary>
@@ -474,7 +474,7 @@ namespace Tridion.ContentManager
 		
 			// With no sections asked for, the whole loaded element is copied deeply. Only when at
 			// least one flag is set does the result hold just the chosen sections.
-			if(sections == XmlSections.None)
+			if(sections == XmlSections.All)
 			{
 				resultElement = (XmlElement) document.ImportNode(loadedElement, true);
 			}
@@ -483,19 +483,19 @@ namespace Tridion.ContentManager
 				// A shallow import keeps the root element and its attributes, such as ID, and
 				// leaves out all child sections so that only the chosen ones are copied in.
 				resultElement = (XmlElement) document.ImportNode(loadedElement, false);
-				if((sections & XmlSections.Context) != XmlSections.None)
+				if((sections & XmlSections.Context) != XmlSections.All)
 				{
 					CopyXmlSection("Context", loadedElement, resultElement);
 				}
-				if((sections & XmlSections.Info) != XmlSections.None)
+				if((sections & XmlSections.Info) != XmlSections.All)
 				{
 					CopyXmlSection("Info", loadedElement, resultElement);
 				}
-				if((sections & XmlSections.Data) != XmlSections.None)
+				if((sections & XmlSections.Data) != XmlSections.All)
 				{
 					CopyXmlSection("Data", loadedElement, resultElement);
 				}
-				if((sections & XmlSections.Permissions) != XmlSections.None)
+				if((sections & XmlSections.Permissions) != XmlSections.All)
 				{
 					CopyXmlSection("Permissions", loadedElement, resultElement);
 				}
@@ -503,12 +503,12 @@ namespace Tridion.ContentManager
 			document.AppendChild(resultElement);
 		
 			// If data properties have been changed, overrule the loaded state with those changes:
-			if((sections & XmlSections.Data) != XmlSections.None && _deltaDataElement != null)
+			if((sections & XmlSections.Data) != XmlSections.All && _deltaDataElement != null)
 			{
-				XmlElement resultDataElement = resultElement["Data", "http://www.cms.example/ContentManager/5.0"];
+				XmlElement resultDataElement = resultElement["Data", "http://www.tridion.com/ContentManager/5.0"];
 				foreach(XmlElement changedProperty in _deltaDataElement.SelectNodes("*"))
 				{
-					XmlElement oldProperty = resultDataElement[changedProperty.LocalName, "http://www.cms.example/ContentManager/5.0"];
+					XmlElement oldProperty = resultDataElement[changedProperty.LocalName, "http://www.tridion.com/ContentManager/5.0"];
 					if(oldProperty == null)
 					{
 						resultDataElement.AppendChild(document.ImportNode(changedProperty, true));
@@ -653,7 +653,7 @@ namespace Tridion.ContentManager
 			// values, both for reading and for writing again.
 			if(_deltaDataElement != null)
 			{
-				propertyElement = _deltaDataElement[propertyName, "http://www.cms.example/ContentManager/5.0"];
+				propertyElement = _deltaDataElement[propertyName, "http://www.tridion.com/ContentManager/5.0"];
 			}
 			if(propertyElement == null)
 			{
@@ -677,7 +677,7 @@ namespace Tridion.ContentManager
 					{
 						Load(LoadFlags.None);
 					}
-					propertyElement = _loadedStateDataElement[propertyName, "http://www.cms.example/ContentManager/5.0"];
+					propertyElement = _loadedStateDataElement[propertyName, "http://www.tridion.com/ContentManager/5.0"];
 				}
 			}
 			
@@ -1106,7 +1106,7 @@ namespace Tridion.ContentManager
 
 		private static void CopyXmlSection(string sectionName, XmlElement source, XmlElement destination)
 		{
-			XmlElement contextElm = source[sectionName, "http://www.cms.example/ContentManager/5.0"];
+			XmlElement contextElm = source[sectionName, "http://www.tridion.com/ContentManager/5.0"];
 			if(contextElm != null)
 			{
 				destination.AppendChild( destination.OwnerDocument.ImportNode(contextElm, true) );

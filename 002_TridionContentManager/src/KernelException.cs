@@ -51,7 +51,7 @@ namespace Tridion.ContentManager
 			XmlElement error = xmlDoc.DocumentElement;
 			// Only a tcm Error root is treated as a kernel error; other XML documents return the
 			// original exception.
-			if ((error.NamespaceURI != "http://www.cms-vendor.example/ContentManager/5.0") ||
+			if ((error.NamespaceURI != "http://www.tridion.com/ContentManager/5.0") ||
 				(error.LocalName != "Error"))
 			{
 				return e;

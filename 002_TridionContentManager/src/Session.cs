@@ -664,7 +664,8 @@ namespace Tridion.ContentManager
         protected internal virtual void ReleaseBLObject(object blObject)
         {
             // Releases only the BL object. The broker stays alive for further calls.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(blObject);
+            if (Marshal.IsComObject(blObject))
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(blObject);
             // We're still holding the broker, so we can receive calls to further BL objects.
 
             this._canDispose = true;
@@ -800,7 +801,8 @@ namespace Tridion.ContentManager
 
             if (this._blBroker != null)
             {
-                Marshal.ReleaseComObject(this._blBroker);
+                if (Marshal.IsComObject(this._blBroker))
+                    Marshal.ReleaseComObject(this._blBroker);
                 this._blBroker = null;
             }
         }

@@ -1,6 +1,5 @@
 using System.Xml;
 using Tridion.ContentManager;
-using Tridion.ContentManager.Configuration;
 using Tridion.ContentManager.Interop.TDSDefines;
 using Tridion.ContentManager.Security;
 using Tridion.ContentManager.Workflow;

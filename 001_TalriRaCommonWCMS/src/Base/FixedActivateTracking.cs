@@ -119,7 +119,7 @@ namespace TalriRa.Common.WCMS.Base{
 						Component component = m_Engine.GetObject(componentUri) as Component;
 						if (component != null)
 						{
-							foreach (Keyword usedKeyword in component.GetUsedKeywords())
+							foreach (Keyword usedKeyword in component.GetUsedKeywords(null))
 							{
 								// The WebDAV url is not not localized so we need ot localize it now
 								TcmUri usedKeywordOrganizationalItemUri = m_Engine.LocalizeUri(usedKeyword.OrganizationalItem.Id);

@@ -4,7 +4,6 @@ using System.Xml;
 
 using Tridion.ContentManager.ContentManagement;
 using Tridion.ContentManager.Interop.TDSBL;
-using Tridion.ContentManager.Exceptions;
 
 using Tridion.ContentManager.Interop.TDSDefines;
 using Tridion.ContentManager.Security;
@@ -155,7 +154,7 @@ namespace Tridion.ContentManager.CommunicationManagement
             get
             {
                 // Get string from LocationInfoSection
-                return GetInfoString("PublishPath", IdentifiableObject.LocationInfoSection);
+                return GetInfoString("PublishPath", LocationInfoSection);
             }
         }
 
@@ -188,7 +187,7 @@ namespace Tridion.ContentManager.CommunicationManagement
         public string PublishLocationPath
         {
             // Can be null, for example for multimedia, as the documentation above says.
-            get { return GetInfoString("PublishLocationPath", IdentifiableObject.LocationInfoSection); }
+            get { return GetInfoString("PublishLocationPath", LocationInfoSection); }
         }
 
         /// <summary>
@@ -198,7 +197,7 @@ namespace Tridion.ContentManager.CommunicationManagement
         /// </summary>
         public string PublishLocationUrl
         {
-            get { return GetInfoString("PublishLocationUrl", IdentifiableObject.LocationInfoSection); }
+            get { return GetInfoString("PublishLocationUrl", LocationInfoSection); }
         }
         #endregion
         #endregion Public Properties

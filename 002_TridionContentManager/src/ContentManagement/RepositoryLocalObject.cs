@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using Tridion.ContentManager.Publishing;
 using Tridion.ContentManager.Security;
 
 namespace Tridion.ContentManager.ContentManagement

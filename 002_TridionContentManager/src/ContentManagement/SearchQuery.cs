@@ -16,7 +16,7 @@ namespace Tridion.ContentManager.ContentManagement
 		/// Every child lookup in this class passes this namespace, so an element with the right
 		/// local name in any other namespace is treated as absent.
 		/// </summary>
-		private const string TcmNamespace = "http://www.cms-vendor.example/ContentManager/5.0";
+		private const string TcmNamespace = "http://www.tridion.com/ContentManager/5.0";
 
 		private readonly XmlDocument _searchInstructionDoc;
 		private readonly XmlElement _searchInstructionRoot;
@@ -884,11 +884,11 @@ namespace Tridion.ContentManager.ContentManagement
 		{
 			int rowEndIndex;
 			// The end index is inclusive: a start of 10 with maxRows 20 asks for rows 10 to 29. A
-			// maxRows of zero or less asks only for the row at startRowIndex.
+			// maxRows of zero or less asks for every row from startRowIndex on.
 			if (maxRows > 0)
 				rowEndIndex = startRowIndex + maxRows - 1;
 			else
-				rowEndIndex = startRowIndex;
+				rowEndIndex = int.MaxValue;
 
 			// The back-end object must be released in the finally block on every path, including a
 			// failed cast.

@@ -170,7 +170,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
                 int height = 1;
                 // Size is looked up by local name only, unlike the other children read with the
                 // namespace.
-                XmlElement sizeElement = schemaFieldElement["Size"];
+                XmlElement sizeElement = schemaFieldElement["Size", "http://www.tridion.com/ContentManager/5.0"];
                 if (sizeElement != null)
                 {
                     height = XmlConvert.ToInt32(sizeElement.InnerText);

@@ -82,7 +82,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 				int height = 1;
 				// Size is looked up with no namespace, unlike the other children, so a Size in the
 				// Tridion namespace is not matched and the height stays 1.
-				XmlElement sizeElement = schemaFieldElement["Size"];
+				XmlElement sizeElement = schemaFieldElement["Size", "http://www.tridion.com/ContentManager/5.0"];
 				if (sizeElement != null)
 				{
 					height = XmlConvert.ToInt32(sizeElement.InnerText);

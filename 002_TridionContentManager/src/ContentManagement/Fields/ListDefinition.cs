@@ -6,29 +6,6 @@ namespace Tridion.ContentManager.ContentManagement.Fields
     using Tridion;
 
     /// <summary>
-    /// Defines the ListType used for the field. Storing this information here to allow for easy extension at a later date.
-    /// </summary>
-    public enum ListType
-    {
-        /// <summary>
-        /// The field is not set as a list.
-        /// </summary>
-        None,
-        /// <summary>
-        /// The field is set as a choice of values (looks like a Select in the ui).
-        /// </summary>
-        Choice,
-        /// <summary>
-        /// The field is set as a multiple set (looks like a MultiSelect in the ui). 
-        /// </summary>
-        MultipleSet,
-        /// <summary>
-        /// The field is set as a bag (looks like a MultiSelect in the ui) where the order is unimportant
-        /// </summary>
-        Bag
-    }
-
-    /// <summary>
     /// Contains the List Definition for a Text Schema Field.
     /// </summary>
     public class ListDefinition
@@ -86,7 +63,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 
         internal virtual void ReadFromElement(XmlElement listElement)
         {
-            // Matching is case-insensitive, so "choice" and "Choice" both parse; a missing
+            // Matching is case-insensitive, so "select" and "Select" both parse; a missing
             // attribute gives an empty string, which Enum.Parse rejects with ArgumentException.
             string typeString = listElement.GetAttribute("Type");
             _type = (ListType)Enum.Parse(typeof(ListType), typeString, true);
@@ -103,7 +80,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             XmlDocument xmlDoc = parentElement.OwnerDocument;
 
             XmlElement listElement = XmlUtilities.CreateTcmElement(xmlDoc, "List");
-            // The type is written in lower case, for example MultipleSet becomes "multipleset";
+            // The type is written in lower case, for example Checkbox becomes "checkbox";
             // ReadFromElement accepts this because its parse ignores case.
             string typeString = _type.ToString().ToLower();
             listElement.SetAttribute("Type", typeString);

@@ -139,7 +139,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 			{
 				// Height defaults to one row when no Size element accompanies the list.
 				int height = 1;
-				XmlElement sizeElement = schemaFieldElement["Size"];
+				XmlElement sizeElement = schemaFieldElement["Size", "http://www.tridion.com/ContentManager/5.0"];
 				if (sizeElement != null)
 				{
 					height = XmlConvert.ToInt32(sizeElement.InnerText);

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using Tridion.ContentManager;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Points the business-layer stand-in at a data folder beside the tests and opens sessions on it.
+    /// </summary>
+    internal static class TestData
+    {
+        internal static string Folder(string name)
+        {
+            return Path.Combine(Path.GetDirectoryName(typeof(TestData).Assembly.Location), name);
+        }
+
+        /// <summary>
+        /// A session on tests/data, as the given user (or the OS user when null).
+        /// </summary>
+        internal static Session Session(string userName = null)
+        {
+            return SessionOn("data", userName);
+        }
+
+        internal static Session SessionOn(string folder, string userName)
+        {
+            Environment.SetEnvironmentVariable("TCM_DATA", Folder(folder));
+            return userName == null ? new Session() : new Session(userName);
+        }
+    }
+}
