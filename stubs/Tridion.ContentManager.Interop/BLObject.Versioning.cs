@@ -1,5 +1,4 @@
 using System;
-using System.Xml;
 using Tridion.ContentManager.Interop.cm_sys;
 using Tridion.ContentManager.Interop.TDSDefines;
 
@@ -9,12 +8,5 @@ namespace Tridion.ContentManager.Interop.TDSBL
     {
         public string GetVersionList(UserContext userContext, ListColumnFilter columnFilter, string uri) { throw new NotImplementedException(); }
         public string GetRollbackComments(UserContext userContext, string uri) { throw new NotImplementedException(); }
-
-        /// <summary>
-        /// Expands the includes of a read item (XR_EXPANDED).
-        /// </summary>
-        private void Expand(XmlElement item)
-        {
-        }
     }
 }
