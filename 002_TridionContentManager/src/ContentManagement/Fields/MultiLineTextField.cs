@@ -51,9 +51,9 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 			{
 				XmlElement fieldElement = ownerDocument.CreateElement(Name, namespaceUri);
 
-				// Only "\r\n" splits lines, so "a\r\nb" yields "a", LineBreak, "b"; a lone "\n"
-				// stays inside the text node.
-				string[] linesOfTextValue = textValue.Split(new [] { "\r\n" }, System.StringSplitOptions.None);
+				// Lines are split on Environment.NewLine, the newline ReadFromElement appends, so on
+				// Windows "a\r\nb" yields "a", LineBreak, "b" and a lone "\n" stays in the text node.
+				string[] linesOfTextValue = textValue.Split(new [] { System.Environment.NewLine }, System.StringSplitOptions.None);
 				foreach (string lineOfTextValue in linesOfTextValue)
 				{
 					// A break is inserted before every line except the first, so n lines give n-1
