@@ -129,6 +129,10 @@ namespace Tridion.ContentManager.ContentManagement
 					cache.Add(KeywordTitleCacheRegionName, cacheKey, keywordId);
 				}
 			}
+			if (keywordId == null)
+			{
+				return null;
+			}
 
 			Keyword keyword = (Keyword)Session.GetObject(keywordId);
 			// Seeds the title so reading it back needs no extra load.
