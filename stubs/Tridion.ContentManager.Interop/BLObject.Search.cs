@@ -33,12 +33,12 @@ namespace Tridion.ContentManager.Interop.TDSBL
             XmlElement name = Parameter(instruction, "Name");
             if (name != null)
             {
-                criteria.Add(item => Contains(_store.Title(item), name.InnerText, IsTrue(name, "caseSensitive")));
+                criteria.Add(item => Contains(_store.Title(item), name.InnerText, IsTrue(name, "@caseSensitive")));
             }
             XmlElement description = Parameter(instruction, "Description");
             if (description != null)
             {
-                criteria.Add(item => Contains(_store.Text(item, "tcm:Data/tcm:Description"), description.InnerText, IsTrue(description, "caseSensitive")));
+                criteria.Add(item => Contains(_store.Text(item, "tcm:Data/tcm:Description"), description.InnerText, IsTrue(description, "@caseSensitive")));
             }
             string author = _store.Link(instruction, "tcm:AdvancedParameters/tcm:Author");
             if (author != null)
