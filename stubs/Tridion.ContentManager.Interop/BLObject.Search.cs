@@ -1,7 +1,8 @@
 // Stand-in for the business layer's search: every criterion of a search instruction (the
 // tcm:SearchInstruction that the object API's SearchQuery writes) applied to the current stored
-// items, the matches in URI order, then the requested rows. An item counts as published when
-// its tcm:Info/tcm:PublishInfo/tcm:IsPublished is true.
+// items, the matches in URI order, then the requested rows. The author of an item is its
+// Revisor (its Creator when it has none); an item counts as published when its
+// tcm:Info/tcm:PublishInfo/tcm:IsPublished is true.
 using System;
 using System.Collections.Generic;
 using System.Linq;
