@@ -31,7 +31,7 @@ namespace Tridion.ContentManager.Interop.TDSBL
             Namespaces.AddNamespace("tcm", TcmNamespace);
             Namespaces.AddNamespace("xlink", XlinkNamespace);
             Namespaces.AddNamespace("xsd", "http://www.w3.org/2001/XMLSchema");
-            foreach (string file in Directory.GetFiles(folder, "*.xml"))
+            foreach (string file in Directory.GetFiles(folder, "*.xml").OrderBy(name => name, StringComparer.Ordinal))
             {
                 XmlDocument document = new XmlDocument();
                 document.Load(file);
