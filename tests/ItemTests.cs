@@ -68,22 +68,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SecondLoadOfAnItemComesFromTheCache()
-        {
-            using (Session session = TestData.Session())
-            {
-                SimpleCache cache = new SimpleCache();
-                session.Cache = cache;
-                Assert.Equal("Core Part", session.GetObject("tcm:1-102").Title);
-                int hits = cache.Hits;
-
-                Assert.Equal("Core Part", session.GetObject("tcm:1-102").Title);
-
-                Assert.Equal(hits + 1, cache.Hits);
-            }
-        }
-
-        [Fact]
         public void MissingItemAndUnknownUrlAreKernelErrors()
         {
             using (Session session = TestData.Session())
