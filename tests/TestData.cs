@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Tridion.ContentManager;
 using Xunit;
 
@@ -23,6 +25,14 @@ namespace Tests
         internal static Session Session(string userName = null)
         {
             return SessionOn("data", userName);
+        }
+
+        /// <summary>
+        /// The sorted URIs of the items.
+        /// </summary>
+        internal static string[] Ids<T>(IEnumerable<T> items) where T : IdentifiableObject
+        {
+            return items.Select(item => item.Id.ToString()).OrderBy(id => id).ToArray();
         }
 
         internal static Session SessionOn(string folder, string userName)

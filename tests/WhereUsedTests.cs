@@ -9,11 +9,6 @@ namespace Tests
 {
     public class WhereUsedTests
     {
-        private static string[] Ids<T>(IEnumerable<T> items) where T : IdentifiableObject
-        {
-            return items.Select(item => item.Id.ToString()).OrderBy(id => id).ToArray();
-        }
-
         [Fact]
         public void WhereUsedFollowsLinksInBothDirections()
         {
@@ -24,9 +19,9 @@ namespace Tests
 
                 Assert.True(part.HasUsingItems(null));
                 Assert.False(article.HasUsingItems(null));
-                Assert.Equal(new[] { "tcm:1-100" }, Ids(part.GetUsingItems(null)));
-                Assert.Equal(new[] { "tcm:1-100", "tcm:1-102", "tcm:1-107-32" }, Ids(session.GetObject("tcm:1-103-8").GetUsingItems(null)));
-                Assert.Equal(new[] { "tcm:1-102", "tcm:1-103-8", "tcm:1-105-1024" }, Ids(article.GetUsedItems(null)));
+                Assert.Equal(new[] { "tcm:1-100" }, TestData.Ids(part.GetUsingItems(null)));
+                Assert.Equal(new[] { "tcm:1-100", "tcm:1-102", "tcm:1-107-32" }, TestData.Ids(session.GetObject("tcm:1-103-8").GetUsingItems(null)));
+                Assert.Equal(new[] { "tcm:1-102", "tcm:1-103-8", "tcm:1-105-1024" }, TestData.Ids(article.GetUsedItems(null)));
             }
         }
 
@@ -56,7 +51,7 @@ namespace Tests
                 Assert.Equal("Core Keyword", article.GetUsedKeywords(null).Single().Title);
 
                 ComponentTemplate template = (ComponentTemplate)session.GetObject("tcm:1-107-32");
-                Assert.Equal(new[] { "tcm:1-106-2048" }, Ids(template.GetUsedBuildingBlocks(null)));
+                Assert.Equal(new[] { "tcm:1-106-2048" }, TestData.Ids(template.GetUsedBuildingBlocks(null)));
                 Assert.Equal(2, template.GetUsedItems(null).Count);
             }
         }
