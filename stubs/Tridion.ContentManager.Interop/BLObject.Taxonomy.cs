@@ -126,11 +126,6 @@ namespace Tridion.ContentManager.Interop.TDSBL
             return OfType(KeywordType).Where(item => _store.Parent(item) == category);
         }
 
-        private IEnumerable<XmlElement> OfType(int type)
-        {
-            return _store.Items.Where(item => ItemStore.TypeOf(_store.Id(item)) == type);
-        }
-
         private IEnumerable<XmlElement> InPublication(string publicationUri, int type)
         {
             string publication = _store.Id(_store.Get(publicationUri));

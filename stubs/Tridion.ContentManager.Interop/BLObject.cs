@@ -53,8 +53,8 @@ namespace Tridion.ContentManager.Interop.TDSBL
         public UserContext GetUserContext(string userName, string windowsUserName)
         {
             string name = userName.Substring(userName.LastIndexOf('\\') + 1);
-            XmlElement user = _store.Items.FirstOrDefault(item => ItemStore.TypeOf(_store.Id(item)) == 65552
-                && String.Equals(_store.Title(item).Substring(_store.Title(item).LastIndexOf('\\') + 1), name, StringComparison.OrdinalIgnoreCase));
+            XmlElement user = OfType(65552).FirstOrDefault(item =>
+                String.Equals(_store.Title(item).Substring(_store.Title(item).LastIndexOf('\\') + 1), name, StringComparison.OrdinalIgnoreCase));
             if (user == null)
             {
                 throw ItemStore.Error(770, String.Format("Access is denied for the user {0}.", userName));
@@ -136,12 +136,7 @@ namespace Tridion.ContentManager.Interop.TDSBL
         public string GetListData(UserContext userContext, EnumListKind listKind, ListColumnFilter columnFilter, string rowFilterXml)
         {
             int type;
-            IEnumerable<XmlElement> items = _store.Items;
-            if (ListKindTypes.TryGetValue(listKind, out type))
-            {
-                items = items.Where(item => ItemStore.TypeOf(_store.Id(item)) == type);
-            }
-            return _store.List(items, rowFilterXml);
+            return _store.List(ListKindTypes.TryGetValue(listKind, out type) ? OfType(type) : _store.Items, rowFilterXml);
         }
 
         public string ConvertURLToURI(UserContext userContext, string webDavUrl)
@@ -216,6 +211,14 @@ namespace Tridion.ContentManager.Interop.TDSBL
                 throw ItemStore.Error(810, String.Format("The item {0} has no binary content.", uri));
             }
             return File.ReadAllBytes(file);
+        }
+
+        /// <summary>
+        /// The current items of one item type.
+        /// </summary>
+        private IEnumerable<XmlElement> OfType(int type)
+        {
+            return _store.Items.Where(item => ItemStore.TypeOf(_store.Id(item)) == type);
         }
 
         // XML helpers
