@@ -46,7 +46,8 @@ namespace Tests
         {
             using (Session session = TestData.Session())
             {
-                XmlElement xsd = new SchemaFields((Schema)session.GetObject("tcm:1-200-8")).ToXsd();
+                SchemaFields stored = new SchemaFields((Schema)session.GetObject("tcm:1-200-8"));
+                XmlElement xsd = stored.ToXsd();
                 Assert.Equal("urn:test:article", xsd.GetAttribute("targetNamespace"));
 
                 Schema other = (Schema)session.GetObject("tcm:1-201-8");
@@ -57,6 +58,12 @@ namespace Tests
                 Assert.Equal(new[] { "section", "summary", "body", "rating", "published", "colors", "related", "image", "website", "address" },
                     again.Fields.Select(field => field.Name));
                 Assert.Equal(xsd.InnerXml, again.ToXsd().InnerXml);
+                Func<SchemaFields, int[]> listHeights = fields => new[]
+                {
+                    ((SingleLineTextFieldDefinition)fields.Fields[0]).List.Height, ((KeywordFieldDefinition)fields.Fields[5]).List.Height
+                };
+                Assert.Equal(new[] { 2, 4 }, listHeights(stored));
+                Assert.Equal(listHeights(stored), listHeights(again));
             }
         }
 

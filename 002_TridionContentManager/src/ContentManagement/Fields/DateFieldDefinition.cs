@@ -168,8 +168,6 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             {
                 // Height defaults to 1 when no Size element is present.
                 int height = 1;
-                // Size is looked up by local name only, unlike the other children read with the
-                // namespace.
                 XmlElement sizeElement = schemaFieldElement["Size", "http://www.tridion.com/ContentManager/5.0"];
                 if (sizeElement != null)
                 {

@@ -80,8 +80,6 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 			if (listElement != null)
 			{
 				int height = 1;
-				// Size is looked up with no namespace, unlike the other children, so a Size in the
-				// Tridion namespace is not matched and the height stays 1.
 				XmlElement sizeElement = schemaFieldElement["Size", "http://www.tridion.com/ContentManager/5.0"];
 				if (sizeElement != null)
 				{

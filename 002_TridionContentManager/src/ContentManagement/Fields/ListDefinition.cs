@@ -16,7 +16,8 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 
         private ListType _type;
         /// <summary>
-        /// Not read or written by this class; owners set it from the field's Size element.
+        /// Not read by this class; owners set it from the field's Size element, and
+        /// WriteToElement writes it back as that Size element.
         /// </summary>
         private int _height;
 
@@ -84,6 +85,9 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             // ReadFromElement accepts this because its parse ignores case.
             string typeString = _type.ToString().ToLower();
             listElement.SetAttribute("Type", typeString);
+            XmlElement sizeElement = XmlUtilities.CreateTcmElement(xmlDoc, "Size");
+            sizeElement.InnerText = XmlConvert.ToString(_height);
+            parentElement.AppendChild(sizeElement);
             parentElement.AppendChild(listElement);
             return listElement;
         }

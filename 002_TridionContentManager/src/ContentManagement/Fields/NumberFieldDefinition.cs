@@ -207,8 +207,6 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             {
                 // Height defaults to 1 when no Size element is present.
                 int height = 1;
-                // Size is looked up by local name only, unlike the other children read with the
-                // namespace.
                 XmlElement sizeElement = schemaFieldElement["Size", "http://www.tridion.com/ContentManager/5.0"];
                 if (sizeElement != null)
                 {
@@ -218,8 +216,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
                 // merged in.
                 _list = new NumberListDefinition();
                 _list.ReadFromElement(listElement);
-                // Height is set after ReadFromElement because the list itself has no knowledge of
-                // Size.
+                // Height is set after ReadFromElement because the list does not read Size itself.
                 _list.Height = height;
             }
         }
