@@ -56,14 +56,16 @@ namespace Tests
                 XmlNamespaceManager ns = new XmlNamespaceManager(new NameTable());
                 ns.AddNamespace("tcm", "http://www.tridion.com/ContentManager/5.0");
 
+                item.Title = "Edited Article";
                 XmlElement all = item.ToXml();
                 Assert.Equal("tcm:1-100", all.GetAttribute("ID"));
                 Assert.Equal(3, all.SelectNodes("tcm:Context | tcm:Info | tcm:Data", ns).Count);
+                Assert.Equal("Edited Article", all.SelectSingleNode("tcm:Data/tcm:Title", ns).InnerText);
 
                 XmlElement some = item.ToXml(XmlSections.Info | XmlSections.Data);
                 Assert.Null(some.SelectSingleNode("tcm:Context", ns));
                 Assert.Equal(ArticleUrl, some.SelectSingleNode("tcm:Info/tcm:LocationInfo/tcm:WebDAVURL", ns).InnerText);
-                Assert.Equal("Core Article", some.SelectSingleNode("tcm:Data/tcm:Title", ns).InnerText);
+                Assert.Equal("Edited Article", some.SelectSingleNode("tcm:Data/tcm:Title", ns).InnerText);
             }
         }
 

@@ -502,8 +502,9 @@ namespace Tridion.ContentManager
 			}
 			document.AppendChild(resultElement);
 		
-			// If data properties have been changed, overrule the loaded state with those changes:
-			if((sections & XmlSections.Data) != XmlSections.All && _deltaDataElement != null)
+			// If data properties have been changed, overrule the loaded state with those changes
+			// (the whole element, All, holds the Data section too):
+			if((sections == XmlSections.All || (sections & XmlSections.Data) != XmlSections.All) && _deltaDataElement != null)
 			{
 				XmlElement resultDataElement = resultElement["Data", "http://www.tridion.com/ContentManager/5.0"];
 				foreach(XmlElement changedProperty in _deltaDataElement.SelectNodes("*"))
