@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using TalriRa.Common.WCMS.Base;
@@ -93,6 +94,23 @@ namespace Tests
                 new GetCssImages().Transform(engine, package);
 
                 Assert.Equal(new[] { "Output", "ImageFolderPath", "icon.png" }, package.ItemNames);
+
+                // A folder that is not there is logged, and the package stays as it was.
+                Package missing = NewPackage(engine, ContentType.Text, "<html/>", "ImageFolderPath=" + Images + "/Nothing");
+                StringWriter log = new StringWriter();
+                TextWriterTraceListener listener = new TextWriterTraceListener(log);
+                Trace.Listeners.Add(listener);
+                try
+                {
+                    new GetCssImages().Transform(engine, missing);
+                }
+                finally
+                {
+                    Trace.Listeners.Remove(listener);
+                }
+                listener.Flush();
+                Assert.Contains("Error GetCssImages: Could not find folder " + Images + "/Nothing in CMS. Exiting...", log.ToString());
+                Assert.Equal(new[] { "Output", "ImageFolderPath" }, missing.ItemNames);
             }
         }
 
@@ -119,6 +137,22 @@ namespace Tests
                 Assert.Equal("/example/media/intro_tcm2-25.flv", package.GetValue("videoUrl"));
                 Assert.Equal("/example/media/swfobject_tcm2-27.js", package.GetValue("embedJsUrl"));
                 Assert.Equal("/example/media/player_tcm2-28.swf", package.GetValue("PlayerSwfUrl"));
+            }
+        }
+
+        [Fact]
+        public void JWPlayerFillsTheContentTokensOfAVideoWithoutMetadataAndLeavesPageLinks()
+        {
+            using (Session session = TestData.SessionOn("exampledata", "root"))
+            {
+                Engine engine = NewEngine(session, Article, PlainTemplate);
+                string pageLink = "<a href=\"#\" tridion:href=\"tcm:2-32-128\">the page</a>";
+                Package package = NewPackage(engine, ContentType.Text, "<p><a href=\"#\" tridion:href=\"tcm:2-33\">the teaser</a>" + pageLink + "</p>", PlayerParameters);
+
+                NewPlayer().Transform(engine, package);
+
+                Assert.Equal("<p><div class=\"video\"><script src=\"/example/media/swfobject_tcm2-27.js\"></script><object data=\"/example/media/player_tcm2-28.swf\" width=\"##Width##\">"
+                    + "<param name=\"flashvars\" value=\"file=https://videos.example/teaser.mp4\"/></object><p>The teaser</p></div>" + pageLink + "</p>", package.GetValue(Package.OutputName));
             }
         }
 

@@ -218,7 +218,7 @@ namespace TalriRa.Common.WCMS
       }
 
       //component can have metadata as well - check
-      ItemFields metaFields = new ItemFields(videoComponent.Metadata, videoComponent.MetadataSchema);
+      ItemFields metaFields = videoComponent.Metadata == null ? null : new ItemFields(videoComponent.Metadata, videoComponent.MetadataSchema);
       // Content fields are applied first and metadata fields after, so when both have a field of
       // the same name, the content value fills the token.
       if (metaFields != null)
@@ -329,8 +329,8 @@ namespace TalriRa.Common.WCMS
           string componentUri = tridionAnchor.Substring(start, end - start);
           Logger.Debug("ExtractComponentFromAnchorTag - Found a component link: " + componentUri);
 
-          //we know this is a component link, so get the component as a type
-          linkedComponent = (Component)m_Engine.GetObject(componentUri);
+          //a link to a page or another non-component item gives null here
+          linkedComponent = m_Engine.GetObject(componentUri) as Component;
         }
       }
 

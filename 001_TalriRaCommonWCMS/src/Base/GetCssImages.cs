@@ -41,9 +41,14 @@ namespace TalriRa.Common.WCMS.Base
             if (backgroundFolderPath == null)//Defaults
                 backgroundFolderPath = uri + "/Building%20Blocks/System/TBBs/TBBs%20-%20Page%20Layouts";
             Logger.Debug(string.Format("Looking for folder: {0}", backgroundFolderPath));
-            // A path that resolves to nothing or to a non-folder gives null here, and reading
-            // folder.Id on the next line then throws.
+            // A path that resolves to nothing or to a non-folder gives null here, which stops the
+            // template and leaves the package as it was.
             Folder folder = engine.GetObject(backgroundFolderPath) as Folder;
+            if (folder == null)
+            {
+                Logger.Error(string.Format("Could not find folder {0} in CMS. Exiting...", backgroundFolderPath));
+                return;
+            }
             Logger.Debug("Localizing folder uri to: " + (string)engine.LocalizeUri(folder.Id));
 
             // localize the uri of the folder to the target publication
@@ -57,8 +62,6 @@ namespace TalriRa.Common.WCMS.Base
             filter.Conditions["Recursive"] = true;
             foreach (Folder subfolder in folder.GetItems(filter))
             {
-                // A null subfolder stops the whole template, so any binaries not yet pushed are
-                // left out.
                 if (subfolder != null)
                 {
                     Logger.Debug(string.Format("Finding binary contents of folder {0}...", folder.WebDavUrl));
@@ -101,11 +104,6 @@ namespace TalriRa.Common.WCMS.Base
                             }
                         }
                     }
-                }
-                else
-                {
-                    Logger.Error(string.Format("Could not find folder {0} in CMS. Exiting...", backgroundFolderPath));
-                    return;
                 }
             }
         }
