@@ -28,6 +28,10 @@ namespace Tests
                 Assert.Equal("Reviewers", group.Description);
                 Assert.Equal("Reviewers", DataValue(group, "Description"));
                 Assert.Equal(TcmUri.UriNull, group.Id);
+                User user = session.GetNewObject<User>();
+                Assert.Equal("", user.Title);
+                user.Title = "DOMAIN\\writer";
+                Assert.Equal("DOMAIN\\writer", DataValue(user, "Name"));
 
                 Folder folder = (Folder)session.GetObject("tcm:1-101-2");
                 Component component = folder.GetNewObject<Component>();

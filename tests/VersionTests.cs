@@ -20,8 +20,10 @@ namespace Tests
                 VersionedItem first = note.GetVersions(null)[0];
                 Assert.Equal(new object[] { "First note", 1, 0, "root", false, LockType.None },
                     new object[] { first.Title, first.Version, first.Revision, first.Revisor.Title, first.IsCheckedOut, first.LockType });
-                Assert.Empty(note.GetRollbackComments().ChildNodes);
-                Assert.Equal("ListRollbackComments", note.GetRollbackComments().LocalName);
+                Assert.Empty(first.GetRollbackComments().ChildNodes);
+                System.Xml.XmlElement comments = note.GetRollbackComments();
+                Assert.Equal("ListRollbackComments", comments.LocalName);
+                Assert.Equal(new[] { "Back to the first text" }, comments.ChildNodes.Cast<System.Xml.XmlElement>().Select(comment => comment["Comment", comment.NamespaceURI].InnerText));
 
                 Assert.Equal(new object[] { "Draft note", 2, true, LockType.CheckedOut, "DOMAIN\\editor", new DateTime(2024, 6, 1, 10, 0, 0) },
                     new object[] { note.Title, note.Version, note.IsCheckedOut, note.LockType, note.CheckOutUser.Title, note.CheckOutDate });

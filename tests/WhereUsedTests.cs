@@ -53,6 +53,10 @@ namespace Tests
                 ComponentTemplate template = (ComponentTemplate)session.GetObject("tcm:1-107-32");
                 Assert.Equal(new[] { "tcm:1-106-2048" }, TestData.Ids(template.GetUsedBuildingBlocks(null)));
                 Assert.Equal(2, template.GetUsedItems(null).Count);
+
+                // XSLT includes in the script text, by TCM URI (tcm:1-403-32) or by WebDAV URL (tcm:1-400-2048).
+                Assert.Equal(new[] { "tcm:1-400-2048", "tcm:1-401-2048" }, TestData.Ids(((ComponentTemplate)session.GetObject("tcm:1-403-32")).GetUsedBuildingBlocks(null)));
+                Assert.Equal(new[] { "tcm:1-400-2048", "tcm:1-403-32" }, TestData.Ids(session.GetObject("tcm:1-401-2048").GetUsingItems(null)));
             }
         }
     }

@@ -1,6 +1,6 @@
 // Stand-in for the business layer's versioning calls: the versions of an item are its stored
-// -vN items; rollback comments are not stored, so every item has none.
-using System;
+// -vN items; its rollback comments are the tcm:RollbackComment elements kept in its tcm:Info
+// (each with tcm:Comment, tcm:Date and tcm:Property children), listed as they are stored.
 using System.Xml;
 using Tridion.ContentManager.Interop.cm_sys;
 using Tridion.ContentManager.Interop.TDSDefines;
@@ -31,8 +31,14 @@ namespace Tridion.ContentManager.Interop.TDSBL
 
         public string GetRollbackComments(UserContext userContext, string uri)
         {
-            _store.Get(uri);
-            return String.Format("<tcm:ListRollbackComments xmlns:tcm=\"{0}\"/>", ItemStore.TcmNamespace);
+            XmlDocument document = new XmlDocument();
+            XmlElement list = document.CreateElement("tcm", "ListRollbackComments", ItemStore.TcmNamespace);
+            document.AppendChild(list);
+            foreach (XmlElement comment in _store.Get(uri).SelectNodes("tcm:Info/tcm:RollbackComment", _store.Namespaces))
+            {
+                list.AppendChild(document.ImportNode(comment, true));
+            }
+            return list.OuterXml;
         }
     }
 }

@@ -1,9 +1,14 @@
 // Stand-in for the content manager's business-layer objects: one object that answers every
 // business-layer interface from the item store. Each answer is computed from the stored XML.
+// Where-used counts an item's xlink:href links in its Data section and the items named in its
+// template script text (xlink:href values, and xsl:include hrefs by TCM URI or WebDAV URL).
+// A new item's default XML holds the title element its class reads: tcm:Name for users and
+// groups, tcm:Title otherwise.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Xml;
 using Tridion.ContentManager.Interop.cm_sys;
 using Tridion.ContentManager.Interop.msxml4;
@@ -81,7 +86,8 @@ namespace Tridion.ContentManager.Interop.TDSBL
                 AppendLink(AppendTcm(context, "OrganizationalItem"), parent);
             }
             AppendTcm(root, "Info");
-            AppendTcm(AppendTcm(root, "Data"), "Title");
+            // Users and groups (trustees) keep their title in tcm:Name, every other class in tcm:Title.
+            AppendTcm(AppendTcm(root, "Data"), _className == "User" || _className == "Group" ? "Name" : "Title");
             return root.OuterXml;
         }
 
@@ -191,13 +197,52 @@ namespace Tridion.ContentManager.Interop.TDSBL
 
         public string GetUsedItems(UserContext userContext, string uri, ListColumnFilter columnFilter, string rowFilterXml)
         {
-            return _store.List(_store.LinksInData(_store.Get(uri)).Select(_store.Find).Where(item => item != null), rowFilterXml);
+            return _store.List(UsedUris(_store.Get(uri)).Select(_store.Find).Where(item => item != null), rowFilterXml);
         }
 
         private IEnumerable<XmlElement> UsingItems(string uri)
         {
             string used = ItemStore.Unversioned(_store.Id(_store.Get(uri)));
-            return _store.Items.Where(item => _store.LinksInData(item).Contains(used));
+            return _store.Items.Where(item => UsedUris(item).Contains(used));
+        }
+
+        /// <summary>
+        /// The URIs that an item uses: the links in its Data section, and the items named in the
+        /// text of its template script (PublisherScript or DynamicTemplate) where that text is
+        /// XML: its xlink:href values and its xsl:include hrefs, by TCM URI or by WebDAV URL. A
+        /// WebDAV URL that resolves to nothing is skipped.
+        /// </summary>
+        private IEnumerable<string> UsedUris(XmlElement item)
+        {
+            List<string> uris = _store.LinksInData(item).ToList();
+            foreach (XmlElement script in item.SelectNodes("tcm:Data/tcm:Content/tcm:PublisherScript | tcm:Data/tcm:Content/tcm:DynamicTemplate", _store.Namespaces))
+            {
+                XmlDocument document = new XmlDocument();
+                try
+                {
+                    document.LoadXml(script.InnerText);
+                }
+                catch (XmlException)
+                {
+                    continue;
+                }
+                XmlNamespaceManager namespaces = new XmlNamespaceManager(document.NameTable);
+                namespaces.AddNamespace("xlink", ItemStore.XlinkNamespace);
+                namespaces.AddNamespace("xsl", XslNamespace);
+                uris.AddRange(document.SelectNodes("//@xlink:href", namespaces).Cast<XmlAttribute>().Select(href => href.Value));
+                foreach (XmlElement include in document.SelectNodes("//xsl:include", namespaces))
+                {
+                    string href = include.GetAttribute("href");
+                    try
+                    {
+                        uris.Add(ItemStore.TypeOf(href) != 0 ? href : ConvertURLToURI(null, href));
+                    }
+                    catch (COMException)
+                    {
+                    }
+                }
+            }
+            return uris.Where(uri => ItemStore.TypeOf(uri) != 0).Select(ItemStore.Unversioned).Distinct().ToList();
         }
 
         // IBLBinaryST
