@@ -16,6 +16,10 @@ namespace Tests
                 BinaryContent logo = ((Component)session.GetObject("tcm:1-331")).BinaryContent;
                 Assert.Equal(new object[] { "logo.png", 16, "image/png", "png" },
                     new object[] { logo.Filename, logo.FileSize, logo.MultimediaType.MimeType, string.Join(",", logo.MultimediaType.FileExtensions) });
+                MultimediaType type = logo.MultimediaType;
+                type.FileExtensions = new[] { "gif" };
+                type.FileExtensions = new[] { "png", "apng" };
+                Assert.Equal(new[] { "png", "apng" }, type.FileExtensions);
                 byte[] bytes = logo.GetByteArray();
                 Assert.Equal(File.ReadAllBytes(Path.Combine(TestData.Folder("data"), "comp-331.bin")), bytes);
                 MemoryStream stream = new MemoryStream();

@@ -81,6 +81,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ANullOrUnknownLinkLeavesItsFieldEmpty()
+        {
+            using (Session session = TestData.Session())
+            {
+                Schema schema = (Schema)session.GetObject("tcm:1-200-8");
+                XmlDocument document = new XmlDocument();
+                document.LoadXml("<Article xmlns='urn:test:article' xmlns:xlink='http://www.w3.org/1999/xlink'><rating>1</rating><colors>Green</colors>"
+                    + "<related xlink:href='tcm:1-206'/></Article>");
+                ItemFields fields = new ItemFields(document.DocumentElement, schema);
+
+                Assert.Empty(((KeywordField)fields["colors"]).Values);
+                ((KeywordField)fields["colors"]).Value = null;
+                ((ComponentLinkField)fields["related"]).Value = null;
+                Assert.Equal("", fields["colors"].ToString() + fields["related"]);
+                Assert.Equal("<Article xmlns=\"urn:test:article\"><rating>1</rating></Article>", fields.ToXml().OuterXml);
+            }
+        }
+
+        [Fact]
         public void ContentOfAnotherNamespaceOrRootElementIsRefused()
         {
             using (Session session = TestData.Session())

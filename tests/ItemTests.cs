@@ -70,11 +70,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ItemIsBuiltFromItsXmlInsideAnotherDocument()
+        {
+            using (Session session = TestData.Session())
+            {
+                XmlDocument document = new XmlDocument();
+                document.LoadXml("<ROOT/>");
+                XmlNode xml = document.DocumentElement.AppendChild(document.ImportNode(session.GetObject("tcm:1-100").ToXml(), true));
+
+                Component component = new Component((XmlElement)xml, session);
+                Assert.Equal("Core Article", component.Title);
+                Assert.Equal("Core", component.OrganizationalItem.Title);
+            }
+        }
+
+        [Fact]
         public void MissingItemAndUnknownUrlAreKernelErrors()
         {
             using (Session session = TestData.Session())
             {
-                Assert.Throws<ItemDoesNotExistException>(() => session.GetObject("tcm:1-199").Title);
+                IdentifiableObject missing = session.GetObject("tcm:1-199");
+                Assert.Throws<ItemDoesNotExistException>(() => missing.Title);
+                Assert.Throws<ItemDoesNotExistException>(() => missing.Title);
                 Assert.Throws<InvalidUriException>(() => session.GetObject("/webdav/Test%20Publication/Nothing"));
                 Assert.False(session.IsExistingObject("tcm:1-199"));
                 Assert.False(session.IsExistingObject("/webdav/Test%20Publication/Nothing"));

@@ -90,6 +90,10 @@ namespace Tests
                 scriptInclude.Load(LoadFlags.Expanded);
                 Assert.Throws<MixedLanguagesException>(() => scriptInclude.DynamicTemplate);
 
+                ComponentTemplate loopInclude = (ComponentTemplate)session.GetObject("tcm:1-411-32");
+                loopInclude.Load(LoadFlags.Expanded);
+                Assert.Throws<InvalidIncludeException>(() => loopInclude.DynamicTemplate);
+
                 TemplateBuildingBlock loop = (TemplateBuildingBlock)session.GetObject("tcm:1-410-2048");
                 Assert.Contains("includes itself", Assert.Throws<KernelException>(() => loop.Load(LoadFlags.Expanded)).Message);
                 loop.Load(LoadFlags.None);

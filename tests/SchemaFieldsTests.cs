@@ -92,6 +92,26 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void DescriptionsAndAllowedTargetSchemasMayBeLeftOut()
+        {
+            using (Session session = TestData.Session())
+            {
+                Schema schema = (Schema)session.GetObject("tcm:1-201-8");
+                XmlDocument document = new XmlDocument();
+                document.LoadXml("<xsd:schema xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:tcm='http://www.tridion.com/ContentManager/5.0'>"
+                    + "<xsd:element name='Address'><xsd:complexType><xsd:sequence>"
+                    + "<xsd:element name='photo'><xsd:annotation><xsd:appinfo><tcm:MultimediaLinkField/></xsd:appinfo></xsd:annotation></xsd:element>"
+                    + "<xsd:element name='map'><xsd:annotation><xsd:appinfo><tcm:ComponentLinkField/></xsd:appinfo></xsd:annotation></xsd:element>"
+                    + "</xsd:sequence></xsd:complexType></xsd:element></xsd:schema>");
+                schema.Xsd = document.DocumentElement;
+
+                SchemaFields schemaFields = new SchemaFields(schema);
+                Assert.Null(schemaFields.Fields[0].Description);
+                Assert.Empty(Definition<ComponentLinkFieldDefinition>(schemaFields, 1, "map", 1, 1).AllowedTargetSchemas);
+            }
+        }
+
         /// <summary>
         /// The content field definition at the index, checked for its type, name and occurrences.
         /// </summary>

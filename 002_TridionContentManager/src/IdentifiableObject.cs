@@ -275,6 +275,8 @@ namespace Tridion.ContentManager
 				}
 				catch(System.Runtime.InteropServices.COMException e)
 				{
+					// Nothing was loaded, so the next property access tries to load again.
+					_loadedState = null;
 					throw KernelException.CreateFromCOMException(e);
 				}
 				finally
@@ -1123,6 +1125,11 @@ namespace Tridion.ContentManager
 		protected void Save()
 		{
 			// Saving asks for a transactional object, while reads use a non-transactional one.
+			// Without any written property, the delta is still built, so it holds no changes.
+			if(_delta == null)
+			{
+				InitializeDelta();
+			}
 			object blObj = GetBLObject(true);
 			try
 			{
@@ -1149,9 +1156,16 @@ namespace Tridion.ContentManager
 				Session.ReleaseBLObject(blObj);
 			}
 			
-			// Reinitialize members, so that all data will be reloaded from the server.
+			// Reinitialize members, so that all data will be reloaded from the server. The cached
+			// XML of the item is out of date, so a null replaces it for the reload, and the lists
+			// are rebuilt on the new delta.
 			_loadedState = null;
+			if(Session.Cache != null)
+			{
+				Session.Cache.Add(_id.ItemType.ToString(), string.Format("{0}/{1}", _id, (int) LoadFlags.None), null);
+			}
 			InitializeDelta();
+			_connectedCollections = null;
 		}
 
 		/// <summary>

@@ -105,9 +105,12 @@ namespace Tridion.ContentManager.Caching
             {
                 int countHits = 0;
                 // Sums the per-region counters as they stand at the moment of the call.
-                foreach (SimpleCacheRegion region in _regionMap.Values)
+                lock (_regionLockObject)
                 {
-                    countHits += region.Hits;
+                    foreach (SimpleCacheRegion region in _regionMap.Values)
+                    {
+                        countHits += region.Hits;
+                    }
                 }
                 return countHits;
             }
@@ -118,9 +121,12 @@ namespace Tridion.ContentManager.Caching
             get
             {
                 int countMisses = 0;
-                foreach (SimpleCacheRegion region in _regionMap.Values)
+                lock (_regionLockObject)
                 {
-                    countMisses += region.Misses;
+                    foreach (SimpleCacheRegion region in _regionMap.Values)
+                    {
+                        countMisses += region.Misses;
+                    }
                 }
                 return countMisses;
             }
@@ -140,9 +146,12 @@ namespace Tridion.ContentManager.Caching
         /// </summary>
         public void Flush()
         {
-            foreach (SimpleCacheRegion region in _regionMap.Values)
+            lock (_regionLockObject)
             {
-                region.Flush();
+                foreach (SimpleCacheRegion region in _regionMap.Values)
+                {
+                    region.Flush();
+                }
             }
         }
 

@@ -16,7 +16,6 @@ namespace Tridion.ContentManager.Caching
         private int _misses;
         private int _maxObjects;
         private object _addLockObject = new object();
-        private object _getLockObject = new object();
         private IDictionary<string, object> _objectMap;         // Key -> Object
         private Queue<string> _keys;                // List with keys inserted order
         /// <summary>
@@ -122,7 +121,8 @@ namespace Tridion.ContentManager.Caching
         /// </summary>
         public object Get(string key)
         {
-            lock (_getLockObject)
+            // The same lock as Add and Flush, so the map is never read while it is being changed.
+            lock (_addLockObject)
             {
                 object value;
                 if (_objectMap.TryGetValue(key, out value)) // object is in cache

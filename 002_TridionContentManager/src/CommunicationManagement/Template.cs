@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using Tridion.Logging;
 using Tridion.ContentManager.ContentManagement;
@@ -21,6 +22,10 @@ namespace Tridion.ContentManager.CommunicationManagement
         /// TemplateType or the multimedia properties do not rebuild it.
         /// </summary>
         private BinaryContent _binaryContent;
+        /// <summary>
+        /// The building blocks whose includes ExpandXsltIncludes is expanding, outermost first.
+        /// </summary>
+        private readonly List<string> _expandingIncludes = new List<string>();
 
         #region Constructors
         /// <summary>
@@ -234,9 +239,9 @@ namespace Tridion.ContentManager.CommunicationManagement
             XmlNamespaceManager NsManager = XmlUtilities.GetNamespaceManager();
             NsManager.AddNamespace("xsl", "http://www.w3.org/1999/XSL/Transform");
 
-            // SelectNodes returns a snapshot, so removing include elements inside this loop does
-            // not disturb the iteration.
-            foreach (XmlElement include in expandedDocument.SelectNodes("//xsl:include", NsManager))
+            // The selected nodes are copied to a list first, so removing include elements inside
+            // this loop does not end the iteration.
+            foreach (XmlElement include in expandedDocument.SelectNodes("//xsl:include", NsManager).Cast<XmlElement>().ToList())
             {
                 string sIncludeUri = include.GetAttribute("href");
                 // The href is treated as an item identifier resolved by the session, not as a file
@@ -264,8 +269,22 @@ namespace Tridion.ContentManager.CommunicationManagement
                 childDocument.LoadXml(tbb.Content);
 
                 // Expansion is recursive, so nested includes are flattened before the children are
-                // copied; there is no guard against a block that includes itself.
-                XmlDocument expandedChildDocument = ExpandXsltIncludes(childDocument);
+                // copied; a block that includes itself, directly or through others, is refused.
+                if (_expandingIncludes.Contains((string)includeTcmUri))
+                {
+                    throw new InvalidIncludeException(new LocalizableMessage("ErrBL_Publish_RecursiveInclude",
+                        sIncludeUri), LogCategory.Data);
+                }
+                _expandingIncludes.Add((string)includeTcmUri);
+                XmlDocument expandedChildDocument;
+                try
+                {
+                    expandedChildDocument = ExpandXsltIncludes(childDocument);
+                }
+                finally
+                {
+                    _expandingIncludes.Remove((string)includeTcmUri);
+                }
                 XmlNode newChild;
                 XmlNode parentNode = include.ParentNode;
 

@@ -69,6 +69,8 @@ namespace Tridion.ContentManager.ContentManagement
 				XmlElement fileExtensionsElement = GetPropertyElement("FileExtensions", true);
 
 				XmlDocument ownerDocument = fileExtensionsElement.OwnerDocument;
+				// The given extensions replace those of an earlier assignment.
+				fileExtensionsElement.RemoveAll();
 
 				foreach (string fileExtension in value)
 				{

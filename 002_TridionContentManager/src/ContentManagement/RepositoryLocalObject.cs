@@ -64,10 +64,10 @@ namespace Tridion.ContentManager.ContentManagement
 		/// <remarks>
 		/// <code><![CDATA[
 		/// <ROOT><tcm:Item ID="tcm:110-116" Title="Dynamic Tasty Fake Computing" IsShared="false" IsLocalized="false" RevisionDate="2006-10-31T19:06:55" MetadataSchema="tcm:0-0-0" Metadata="&lt;Metadata&gt;&lt;bb:Source /&gt;&lt;/Metadata&gt;" xmlns:tcm="http://www.tridion.com/ContentManager/5.0" xmlns:xlink="http://www.w3.org/1999/xlink">
+		// <tcm:Context>
+		//   <tcm:OrganizationalItem xlink:href="tcm:110-114-2"/><tcm:Publication xlink:href="tcm:110-110-1"/>
+		// </tcm:Context>
 		// <tcm:Data>
-        //   <tcm:Context>
-        //   <tcm:OrganizationalItem xlink:href="tcm:110-114-2"/><tcm:Publication xlink:href="tcm:110-110-1"/>
-        //   </tcm:Context>
 		//   <tcm:LocationInfo Path="/xml" WebDAVUrl="http://localhost/webdav/system/Dynamic%20Tasty%20Fake%20Computing/xml" />
 		//   <tcm:VersionInfo Version="1.0" Revision="2" Revisor="tcm:0-2-65552" />
 		//   <tcm:BluePrintInfo OwningPublication="tcm:0-0-0" OwningOrginazationalItem="tcm:0-0-0" IsShared="False" IsLocalized="False" />
@@ -83,9 +83,9 @@ namespace Tridion.ContentManager.ContentManagement
 		{
 			XmlNamespaceManager nsmgr = XmlUtilities.GetNamespaceManager();
 
-			// The path starts at the document root. It reads the Context of the owning document's
-			// root element, not a path relative to xmlRepresentation.
-			XmlAttribute xlinkAttribute = (XmlAttribute) xmlRepresentation.SelectSingleNode("/*/tcm:Context/tcm:OrganizationalItem/@xlink:href", nsmgr);
+			// The path is relative to xmlRepresentation, so the item may sit inside a larger
+			// document, as in the sample above.
+			XmlAttribute xlinkAttribute = (XmlAttribute) xmlRepresentation.SelectSingleNode("tcm:Context/tcm:OrganizationalItem/@xlink:href", nsmgr);
 			// A missing parent link is an error rather than a null parent, so items built from XML
 			// always carry a parent ID.
 			if (xlinkAttribute == null)

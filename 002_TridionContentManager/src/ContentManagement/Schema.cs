@@ -183,7 +183,7 @@ namespace Tridion.ContentManager.ContentManagement
 					Session.ReleaseBLObject(objBLSchemaST);
 				}
 
-				if (cache != null)
+				if (key != null)
 				{
 					// Stored under the same region and key, so a later call with the same Id and
 					// flag skips the back-end conversion.

@@ -34,9 +34,13 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             }
             set
             {
-                // Setting replaces every existing value, even on a multivalue field.
+                // Setting replaces every existing value, even on a multivalue field; null clears
+                // the field.
                 _values.Clear();
-                _values.Add(value);
+                if (value != null)
+                {
+                    _values.Add(value);
+                }
             }
         }
 

@@ -88,12 +88,14 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 
             //AllowedTargetSchemas
             XmlElement allowedTargetSchemasElement = schemaFieldElement["AllowedTargetSchemas", "http://www.tridion.com/ContentManager/5.0"];
-            // AllowedTargetSchemas must be present; a missing element throws a
-            // NullReferenceException here.
-            foreach (XmlElement schemaElement in allowedTargetSchemasElement.SelectNodes("*"))
+            // AllowedTargetSchemas is optional; without it no schemas are added.
+            if (allowedTargetSchemasElement != null)
             {
-                // Read values are added to whatever the list already holds.
-                _allowedTargetSchemas.Add((Schema)session.GetObject(schemaElement));
+                foreach (XmlElement schemaElement in allowedTargetSchemasElement.SelectNodes("*"))
+                {
+                    // Read values are added to whatever the list already holds.
+                    _allowedTargetSchemas.Add((Schema)session.GetObject(schemaElement));
+                }
             }
         }
 

@@ -17,6 +17,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 		private ItemFieldDefinition _definition;
 
 		private static Dictionary<string, Type> _typeRegistry;
+		private static readonly object _typeRegistryLock = new object();
 
 		internal abstract void ReadFromElement(XmlElement parentElement);
 		internal abstract void WriteToElement(XmlElement parentElement);
@@ -40,10 +41,13 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 
 		internal static ItemField CreateInstance(XmlElement schemaFieldElement, Session session)
 		{
-			// Filled lazily with no locking, so two threads may both build the registry.
-			if (_typeRegistry == null)
+			// Filled lazily under a lock, so no thread sees the registry before it is filled.
+			lock (_typeRegistryLock)
 			{
-				InitializeTypeRegistry();
+				if (_typeRegistry == null)
+				{
+					InitializeTypeRegistry();
+				}
 			}
 
 			//look up the managing class and create instance 

@@ -15,6 +15,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
         private int _minOccurs;
         private int _maxOccurs = 1;
         private static Dictionary<string, Type> _typeRegistry;
+        private static readonly object _typeRegistryLock = new object();
 
         protected ItemFieldDefinition(string name)
         {
@@ -28,9 +29,13 @@ namespace Tridion.ContentManager.ContentManagement.Fields
         /// </summary>
         internal static ItemFieldDefinition CreateInstance(XmlElement schemaFieldElement, Session session)
         {
-            if (_typeRegistry == null)
+            // Filled lazily under a lock, so no thread sees the registry before it is filled.
+            lock (_typeRegistryLock)
             {
-                InitializeTypeRegistry();
+                if (_typeRegistry == null)
+                {
+                    InitializeTypeRegistry();
+                }
             }
 
             //look for the managing class and create instance
@@ -99,9 +104,12 @@ namespace Tridion.ContentManager.ContentManagement.Fields
         internal virtual void ReadFromElement(XmlElement schemaFieldElement, Session session)
         {
             _name = schemaFieldElement["Name", "http://www.tridion.com/ContentManager/5.0"].InnerText;
-            // Description must be present in the XML, even when empty, or a NullReferenceException
-            // is thrown.
-            _description = schemaFieldElement["Description", "http://www.tridion.com/ContentManager/5.0"].InnerText;
+            // Description is optional, as WriteToElement leaves it out when it is null.
+            XmlElement descriptionElement = schemaFieldElement["Description", "http://www.tridion.com/ContentManager/5.0"];
+            if (descriptionElement != null)
+            {
+                _description = descriptionElement.InnerText;
+            }
             XmlElement urlElement = schemaFieldElement["CustomURL", "http://www.tridion.com/ContentManager/5.0"];
             if (urlElement != null)
             {

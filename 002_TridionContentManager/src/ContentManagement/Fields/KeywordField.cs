@@ -52,10 +52,13 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             }
             set
             {
-                // Setting Value discards all existing values, leaving exactly one, which may be
-                // null.
+                // Setting Value discards all existing values, leaving exactly one, or none when
+                // the value is null.
                 _values.Clear();
-                _values.Add(value);
+                if (value != null)
+                {
+                    _values.Add(value);
+                }
             }
         }
 
@@ -96,7 +99,11 @@ namespace Tridion.ContentManager.ContentManagement.Fields
                     // A Keyword lookup by its inner text is used here.
                     keyword = def.Category.GetKeywordByTitle((xmlElement.InnerText));
                 }
-                _values.Add(keyword);
+                // A title that names no keyword of the category gives no value.
+                if (keyword != null)
+                {
+                    _values.Add(keyword);
+                }
             }
         }
         internal override void WriteToElement(XmlElement parentElement)

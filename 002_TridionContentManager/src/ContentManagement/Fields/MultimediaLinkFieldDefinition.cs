@@ -82,10 +82,13 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 
             XmlElement allowedTargetSchemasElement = schemaFieldElement["AllowedTargetSchemas", "http://www.tridion.com/ContentManager/5.0"];
             // Every child element counts as a target schema, whatever its name, and entries are
-            // appended in document order.
-            foreach (XmlElement targetSchemaElement in allowedTargetSchemasElement.SelectNodes("*"))
+            // appended in document order. Without the element no schemas are added.
+            if (allowedTargetSchemasElement != null)
             {
-                _allowedTargetSchemas.Add((Schema)session.GetObject(targetSchemaElement));
+                foreach (XmlElement targetSchemaElement in allowedTargetSchemasElement.SelectNodes("*"))
+                {
+                    _allowedTargetSchemas.Add((Schema)session.GetObject(targetSchemaElement));
+                }
             }
         }
         /// <summary>
