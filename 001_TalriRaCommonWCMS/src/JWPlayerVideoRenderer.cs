@@ -111,7 +111,7 @@ namespace TalriRa.Common.WCMS
       var pattern = patternPart1 + patternPart2 + patternPart3 + patternPart4;//"(<a.+?tridion:href[^>]+?(?<x>>).*?\k<x>)";
 
       // It could be that links are broken over multiple lines, that is why we use this option
-      var styleOptions = RegexOptions.Multiline | RegexOptions.Compiled;
+      var styleOptions = RegexOptions.Singleline | RegexOptions.Compiled;
       Regex regex = new Regex(pattern, styleOptions);
 
       // Walk through the items
