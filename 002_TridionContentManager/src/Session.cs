@@ -626,8 +626,6 @@ namespace Tridion.ContentManager
                 throw new ObjectDisposedException("Session");
             }
 
-            // Cleared before the broker is used; ReleaseBLObject sets it back.
-            this._canDispose = false;
             // The broker is created lazily, once per session, and reused for every later BL
             // object.
             if (this._blBroker == null)
@@ -642,6 +640,9 @@ namespace Tridion.ContentManager
                 _blBroker = new BrokerClass();
             }
 
+            // Cleared before the broker is used; ReleaseBLObject sets it back, and so does a failed
+            // retry, which hands out no BL object.
+            this._canDispose = false;
             // One retry with a new broker. A second failure propagates to the caller.
             try
             {
@@ -650,9 +651,20 @@ namespace Tridion.ContentManager
             catch (Exception ex)
             {
                 TcmLogger.Write(ex, TraceEventType.Warning );
-                // try again with a new broker instance
-                _blBroker = new BrokerClass();
-                return _blBroker.GetBLObject(className, transactional);
+                // try again with a new broker instance, releasing the failed one
+                if (Marshal.IsComObject(_blBroker))
+                    Marshal.ReleaseComObject(_blBroker);
+                _blBroker = null;
+                try
+                {
+                    _blBroker = new BrokerClass();
+                    return _blBroker.GetBLObject(className, transactional);
+                }
+                catch
+                {
+                    this._canDispose = true;
+                    throw;
+                }
             }
         }
 

@@ -34,7 +34,7 @@ namespace Tridion.ContentManager.Caching.Configuration
 
         public void Remove(SimpleCacheRegionSettings simpleCacheRegionSettings)
         {
-            BaseRemove(simpleCacheRegionSettings);
+            BaseRemove(GetElementKey(simpleCacheRegionSettings));
         }
 
         public void RemoveAt(int index)
