@@ -137,6 +137,13 @@ namespace Tests
                 Assert.Equal("/example/media/intro_tcm2-25.flv", package.GetValue("videoUrl"));
                 Assert.Equal("/example/media/swfobject_tcm2-27.js", package.GetValue("embedJsUrl"));
                 Assert.Equal("/example/media/player_tcm2-28.swf", package.GetValue("PlayerSwfUrl"));
+
+                // A match keeps to one anchor: no earlier tag starting with "a", nor a plain link
+                // on the line before, is taken into it; the video link's tag may still span lines.
+                string before = "<article>\n<p>About <a href=\"/about\">us</a></p>\n<p>Watch ";
+                package = NewPackage(engine, ContentType.Text, before + "<a href=\"#\"\ntridion:href=\"tcm:2-26\">the\nlaunch</a></p>\n</article>", PlayerParameters);
+                NewPlayer().Transform(engine, package);
+                Assert.Equal(before + String.Format(markup, "480", "https://videos.example/launch.mp4", "The launch") + "</p>\n</article>", package.GetValue(Package.OutputName));
             }
         }
 

@@ -102,13 +102,13 @@ namespace TalriRa.Common.WCMS
       // We need to make sure that we get the complete tag, so we have to make sure 
       // that we only match the closing bracket when it is not found in between quotes
       string patternPart1 = @"(";
-      // This lazily matches from "<a" through a tag containing tridion:href up to its closing
-      // bracket, then on to the next ">", which normally ends the closing </a>.
-      string patternPart2 = @"<a.+?tridion:href[^>]+?(?<x>>).*?";
+      // This matches from "<a" through the same tag, which holds tridion:href, up to its closing
+      // bracket, then lazily on to the next ">", which normally ends the closing </a>.
+      string patternPart2 = @"<a[^>]+?tridion:href[^>]+?(?<x>>).*?";
       string patternPart3 = @"\k<x>";//Backreference
       string patternPart4 = @")";
 
-      var pattern = patternPart1 + patternPart2 + patternPart3 + patternPart4;//"(<a.+?tridion:href[^>]+?(?<x>>).*?\k<x>)";
+      var pattern = patternPart1 + patternPart2 + patternPart3 + patternPart4;//"(<a[^>]+?tridion:href[^>]+?(?<x>>).*?\k<x>)";
 
       // It could be that links are broken over multiple lines, that is why we use this option
       var styleOptions = RegexOptions.Singleline | RegexOptions.Compiled;
