@@ -12,7 +12,7 @@ namespace Tridion.ContentManager
 	/// IdentifiableObject is the base class for all distributed CMObjects, i.e. all objects 
 	/// that have a stable, globally identifiable identity (<see cref="Id" /> property).
 	/// <para>All management and publishing objects are IdentifiableObjects, 
-	/// also custom defined containers (<see cref="TcmUri.ItemType" />) and base classes (see <see cref="ItemTypes" />).</para>
+	/// also custom defined containers (<see cref="TcmUri.ItemType" />) and base classes (see <see cref="ItemType" />).</para>
 	/// <para>This class has <see cref="Load"/> and <see cref="ToXml"/> methods to load and retrieve XML representations.</para>
 	/// <para>This class provides various typed <c>Get...</c> and <c>Set...</c> methods to retrieve and update 
 	/// members in the XML representation.</para>
@@ -67,8 +67,8 @@ namespace Tridion.ContentManager
 
 			// The id's item type has to map to this exact runtime type; a subclass or base class
 			// does not count as a match.
-			Type reqType = Session.GetObjectType(id.ItemType);
-			if(!reqType.Equals(GetType()))
+			Type expectedType = Session.GetObjectType(id.ItemType);
+			if(!expectedType.Equals(GetType()))
 			{
 				string message = "ErrGENERAL_UnexpectedItemType";
 				object[] args = new object[] { id.ItemType };
@@ -224,7 +224,7 @@ namespace Tridion.ContentManager
 			// Check whether the object is in the cache
 			ICache cache = Session.Cache;
 			string bucket = null;
-		    string id = null;
+		    string cacheKey = null;
 			// A new object has no stable id, so it is neither looked up in the cache nor added to
 			// it.
 			if(!_isNew && cache != null)
@@ -233,8 +233,8 @@ namespace Tridion.ContentManager
 				// The cache key includes the load flags, so a load with different flags never
 				// reuses XML read with other filters. For example, flags 3 on an item give the key
 				// "<uri>/3" in the bucket named after its item type.
-				id = string.Format("{0}/{1}", _id, (int) flags);
-				_loadedState = (XmlDocument) cache.Get(bucket, id);
+				cacheKey = string.Format("{0}/{1}", _id, (int) flags);
+				_loadedState = (XmlDocument) cache.Get(bucket, cacheKey);
 			}
 
 			// When it was not found in the cache, retrieve it from the server
@@ -243,12 +243,12 @@ namespace Tridion.ContentManager
 				// set read flags
 				
 				_loadedState = Tridion.XmlUtilities.GetNewXmlDocument();
-				TDSDefines.XMLReadFilter bl_flags = 
+				TDSDefines.XMLReadFilter readFilter = 
 					TDSDefines.XMLReadFilter.XR_REPOSITORY | TDSDefines.XMLReadFilter.XR_INFO | TDSDefines.XMLReadFilter.XR_PERMISSIONS |
 						TDSDefines.XMLReadFilter.XR_CUSTOM_META | TDSDefines.XMLReadFilter.XR_METADATA | TDSDefines.XMLReadFilter.XR_URL;
-				if((flags & LoadFlags.WebDavUrls) != LoadFlags.None) bl_flags = bl_flags | TDSDefines.XMLReadFilter.XR_WEBDAVURL;
-				if((flags & LoadFlags.KeywordXlinks) != LoadFlags.None) bl_flags = bl_flags | TDSDefines.XMLReadFilter.XR_LIB_KEYWORD_XLINKS;
-				if((flags & LoadFlags.Expanded) != LoadFlags.None) bl_flags = bl_flags | TDSDefines.XMLReadFilter.XR_EXPANDED;
+				if((flags & LoadFlags.WebDavUrls) != LoadFlags.None) readFilter = readFilter | TDSDefines.XMLReadFilter.XR_WEBDAVURL;
+				if((flags & LoadFlags.KeywordXlinks) != LoadFlags.None) readFilter = readFilter | TDSDefines.XMLReadFilter.XR_LIB_KEYWORD_XLINKS;
+				if((flags & LoadFlags.Expanded) != LoadFlags.None) readFilter = readFilter | TDSDefines.XMLReadFilter.XR_EXPANDED;
 				
 				object blObj = GetBLObject(false);
 				try
@@ -258,18 +258,18 @@ namespace Tridion.ContentManager
 					{
 						// A new object gets the default XML from the server for its parent, so its
 						// Data section exists before any property is read.
-						string dummyXml = st.GetDefaultXML(UserContext, GetParentId().ToString(), bl_flags);
-						_loadedState.LoadXml(dummyXml);
+						string defaultXml = st.GetDefaultXML(UserContext, GetParentId().ToString(), readFilter);
+						_loadedState.LoadXml(defaultXml);
 					}
 					else
 					{
-						Interop.msxml4.IXMLDOMDocument2 readDocument = st.Read(UserContext, (string) Id, bl_flags);
+						Interop.msxml4.IXMLDOMDocument2 readDocument = st.Read(UserContext, (string) Id, readFilter);
 						_loadedState.LoadXml(readDocument.documentElement.xml);
 						if(cache != null)
 						{
 							// Only XML read for an existing item is cached, under the same bucket
 							// and key used for the lookup above.
-							cache.Add(bucket, id, _loadedState);
+							cache.Add(bucket, cacheKey, _loadedState);
 						}
 					}
 				}
@@ -289,7 +289,7 @@ namespace Tridion.ContentManager
 			
 			// This assumes every loaded or default document has a Data element. The XML
 			// constructor checks for it, but this path does not.
-			_loadedStateDataElement = (XmlElement) _loadedState.DocumentElement["Data", "http://www.tridion.com/ContentManager/5.0"];
+			_loadedStateDataElement = _loadedState.DocumentElement["Data", "http://www.tridion.com/ContentManager/5.0"];
 		}
 
 		/// <summary>
@@ -312,12 +312,12 @@ namespace Tridion.ContentManager
 			{
 				// Item types whose backend object does not support where-used queries give a
 				// TridionNotSupportedException instead of an invalid cast.
-				IBLWhereUsedST sup = blObj as IBLWhereUsedST;
-				if(sup == null)
+				IBLWhereUsedST whereUsed = blObj as IBLWhereUsedST;
+				if(whereUsed == null)
 				{
 					throw new TridionNotSupportedException();
 				}
-				return sup.HasUsingItems(UserContext, (string) _id, filter.GetRowFilterXml());
+				return whereUsed.HasUsingItems(UserContext, (string) _id, filter.GetRowFilterXml());
 			}
 			catch(System.Runtime.InteropServices.COMException e)
 			{
@@ -372,12 +372,12 @@ namespace Tridion.ContentManager
 			object blObj = GetBLObject(false);
 			try
 			{
-				IBLWhereUsedST sup = blObj as IBLWhereUsedST;
-				if(sup == null)
+				IBLWhereUsedST whereUsed = blObj as IBLWhereUsedST;
+				if(whereUsed == null)
 				{
 					throw new TridionNotSupportedException();
 				}
-			    string listXmlString = sup.GetUsingItems(UserContext, (string) _id, filter.GetListColumnFilter(), filter.GetRowFilterXml());
+			    string listXmlString = whereUsed.GetUsingItems(UserContext, (string) _id, filter.GetListColumnFilter(), filter.GetRowFilterXml());
 				XmlDocument listDocument = Tridion.XmlUtilities.GetNewXmlDocument();
 				listDocument.LoadXml(listXmlString);
 				return listDocument.DocumentElement;
@@ -427,12 +427,12 @@ namespace Tridion.ContentManager
 			object blObj = GetBLObject(false);
 			try
 			{
-				IBLWhereUsedST sup = blObj as IBLWhereUsedST;
-				if(sup == null)
+				IBLWhereUsedST whereUsed = blObj as IBLWhereUsedST;
+				if(whereUsed == null)
 				{
 					throw new TridionNotSupportedException();
 				}
-                string listXmlString = sup.GetUsedItems(UserContext, (string) _id, filter.GetListColumnFilter(), filter.GetRowFilterXml());
+                string listXmlString = whereUsed.GetUsedItems(UserContext, (string) _id, filter.GetListColumnFilter(), filter.GetRowFilterXml());
 				XmlDocument listDocument = Tridion.XmlUtilities.GetNewXmlDocument();
 				listDocument.LoadXml(listXmlString);
 				return listDocument.DocumentElement;
@@ -781,8 +781,7 @@ namespace Tridion.ContentManager
 			{
 				return null;
 			}		
-			IdentifiableObject io = _session.GetObject(element);
-			return (T) io;
+			return (T) _session.GetObject(element);
 		}
 
 		/// <summary>
@@ -795,7 +794,7 @@ namespace Tridion.ContentManager
 			// Uses the two-argument overload, so a missing property throws a KernelException
 			// rather than returning an empty string.
 			XmlElement element = GetPropertyElement(name, false);
-			return (string) element.InnerText;
+			return element.InnerText;
 		}
 
 		/// <summary>
@@ -841,13 +840,13 @@ namespace Tridion.ContentManager
 			XmlElement element = GetPropertyElement(name, false);
 			// Only the first child element is returned, and as a copy in a new document, so
 			// changing it does not change this object.
-			XmlElement element2 = (XmlElement) element.SelectSingleNode("*");
-			if(element2 == null)
+			XmlElement firstChildElement = (XmlElement) element.SelectSingleNode("*");
+			if(firstChildElement == null)
 			{
 				return null;
 			}
 			XmlDocument document = Tridion.XmlUtilities.GetNewXmlDocument();
-			return (XmlElement) document.ImportNode(element2, true);
+			return (XmlElement) document.ImportNode(firstChildElement, true);
 		}
 
 		/// <summary>
@@ -875,8 +874,7 @@ namespace Tridion.ContentManager
 			where T: IdentifiableObject
 		{
 			XmlElement element = GetPropertyElement(name, false);
-			IdentifiableObject io = _session.GetObject(element);
-			return (T) io;
+			return (T) _session.GetObject(element);
 		}
 
 		/// <summary>
@@ -1109,10 +1107,10 @@ namespace Tridion.ContentManager
 
 		private static void CopyXmlSection(string sectionName, XmlElement source, XmlElement destination)
 		{
-			XmlElement contextElm = source[sectionName, "http://www.tridion.com/ContentManager/5.0"];
-			if(contextElm != null)
+			XmlElement sectionElement = source[sectionName, "http://www.tridion.com/ContentManager/5.0"];
+			if(sectionElement != null)
 			{
-				destination.AppendChild( destination.OwnerDocument.ImportNode(contextElm, true) );
+				destination.AppendChild( destination.OwnerDocument.ImportNode(sectionElement, true) );
 			}
 		}
 
@@ -1258,8 +1256,7 @@ namespace Tridion.ContentManager
 				XmlNodeList links = propElm.SelectNodes("*");
 				foreach(XmlElement link in links)
 				{
-					IdentifiableObject io = session.GetObject(link);
-					base.Add( (T) io);
+					base.Add( (T) session.GetObject(link));
 				}
 				_isInitialized = true;
 			}
@@ -1324,8 +1321,8 @@ namespace Tridion.ContentManager
 					// The delta children are kept in the same order as the list, so the one-based
 					// XPath position index + 1 finds the link to replace.
 					string linkPath = string.Format("*[{0}]", (index + 1));
-					XmlNode newChild = _deltaPropertyElement.SelectSingleNode(linkPath);
-					_deltaPropertyElement.ReplaceChild(newLink, newChild);
+					XmlNode oldLink = _deltaPropertyElement.SelectSingleNode(linkPath);
+					_deltaPropertyElement.ReplaceChild(newLink, oldLink);
 				}
 			}
 
@@ -1346,8 +1343,8 @@ namespace Tridion.ContentManager
 					// one-based position index + 1. It must be removed here so the two stay in
 					// step.
 					string linkPath = string.Format("*[{0}]", (index + 1));
-					XmlNode removeChild = _deltaPropertyElement.SelectSingleNode(linkPath);
-					_deltaPropertyElement.RemoveChild(removeChild);
+					XmlNode oldLink = _deltaPropertyElement.SelectSingleNode(linkPath);
+					_deltaPropertyElement.RemoveChild(oldLink);
 				}
 			}
 

@@ -60,12 +60,12 @@ namespace Tridion.ContentManager
 			// The HRESULT is negative as an int, so the cast to uint must not be overflow-checked.
 			unchecked
 			{
-				uint hexLongErrorCode = (uint)e.ErrorCode;
+				uint hresult = (uint)e.ErrorCode;
 				// Only codes in the 0x8004xxxx range map to TcmErrorCode; for 0x80040123 the code
 				// is 0x123. Other codes stay GeneralError.
-				if (((hexLongErrorCode >> 16) == 0x8004))
+				if (((hresult >> 16) == 0x8004))
 				{
-					errorCode = (TcmErrorCode)(hexLongErrorCode - 0x80040000);
+					errorCode = (TcmErrorCode)(hresult - 0x80040000);
 				}
 			}
 
@@ -148,7 +148,7 @@ namespace Tridion.ContentManager
 				XmlNamespaceManager manager = XmlUtilities.GetNamespaceManager();
 				XmlNodeList tokenNodes = errorLine.SelectNodes("tcm:Token", manager);
 				// Arguments keep the document order of the Token elements.
-				object[] strings = new object[tokenNodes.Count];
+				object[] arguments = new object[tokenNodes.Count];
 				int i = 0;
 				foreach (XmlElement tokenNode in tokenNodes)
 				{
@@ -159,16 +159,16 @@ namespace Tridion.ContentManager
 					{
 						int id = int.Parse(token.Substring(6));
 						string name = ResourceConstantLookup.GetResourceName(id);
-						strings[i] = new LocalizableMessage(name);
+						arguments[i] = new LocalizableMessage(name);
 					}
 					else
 					{
-						strings[i] = token;
+						arguments[i] = token;
 					}
 					i++;
 				}
 
-				messageText = new LocalizableMessage(resourceName, strings);
+				messageText = new LocalizableMessage(resourceName, arguments);
 			}
 			else
 			{

@@ -258,18 +258,18 @@ namespace Tridion.ContentManager
 
             // A missing href gives an empty string, which is passed on to GetObject unchanged.
             string uri = XmlUtilities.GetXLinkAttribute(linkElement, "href");
-            IdentifiableObject objTcm = GetObject(uri);
+            IdentifiableObject item = GetObject(uri);
 
-            if (objTcm != null)
+            if (item != null)
             {
                 String title = XmlUtilities.GetXLinkAttribute(linkElement, "title");
 
                 // Without a title, the object's title is left to be loaded later.
                 if (!String.IsNullOrEmpty(title))
-                    objTcm.SetPreLoadedTitle(title);
+                    item.SetPreLoadedTitle(title);
             }
 
-            return objTcm;
+            return item;
         }
 
         /// <summary>
@@ -324,9 +324,9 @@ namespace Tridion.ContentManager
             localFilter.BaseColumns = ListBaseColumns.IdAndTitle;
             localFilter.AdditionalColumns.Clear();
 
-            XmlElement xmlRevTree = GetList(typeof(T), localFilter);
+            XmlElement listElement = GetList(typeof(T), localFilter);
 
-            return GetObjectsFromXmlList<T>(xmlRevTree);
+            return GetObjectsFromXmlList<T>(listElement);
         }
 
         /// <summary>
@@ -348,13 +348,13 @@ namespace Tridion.ContentManager
             // LK_USER is kept for non-system-wide types. Those are narrowed by the ItemType
             // condition below. RepositoryLocalObject gets no ItemType condition, so items of every
             // kind are listed.
-            var listKindType = EnumListKind.LK_USER;
+            var listKind = EnumListKind.LK_USER;
 
             if (objectType.IsSubclassOf(typeof(SystemWideObject)))
             {
                 // A SystemWideObject subclass can only be listed if it is registered in
                 // _listKindRegistry.
-                if (!_listKindRegistry.TryGetValue(objectType, out listKindType))
+                if (!_listKindRegistry.TryGetValue(objectType, out listKind))
                 {
                     throw new KernelException(new LocalizableMessage("msgUnexpectedListKind", new object[] { objectType.FullName }), TcmErrorCode.UnexpectedListType, LogCategory.Data);
                 }
@@ -375,17 +375,17 @@ namespace Tridion.ContentManager
 
             // Obtained before the try so that the finally block always pairs it with
             // ReleaseBLObject; otherwise the session could no longer be disposed.
-            object objclass = GetBLObject("System", false);
+            object blObject = GetBLObject("System", false);
 
             String xmlDataString;
             try
             {
 
-                IBLSystemST systemBL = (IBLSystemST) objclass;
+                IBLSystemST systemBL = (IBLSystemST) blObject;
 
                 // An unknown additional column throws here, after the BL object was obtained. The
                 // finally block still releases it.
-                xmlDataString = systemBL.GetListData(UserContext, listKindType, localFilter.GetListColumnFilter(),
+                xmlDataString = systemBL.GetListData(UserContext, listKind, localFilter.GetListColumnFilter(),
                     localFilter.GetRowFilterXml());
 
                 XmlDocument document = XmlUtilities.GetNewXmlDocument();
@@ -401,7 +401,7 @@ namespace Tridion.ContentManager
             }
             finally
             {
-                ReleaseBLObject(objclass);
+                ReleaseBLObject(blObject);
             }
         }
 
@@ -522,7 +522,7 @@ namespace Tridion.ContentManager
         {
             CommonUtilities.AssertArgumentNotNull(uri, "uri");
 
-            var tcmUri = (TcmUri) null;
+            TcmUri tcmUri = null;
             String convertedUri;
 
             // TCM URIs are parsed locally without the server or the cache. Anything else is
@@ -539,7 +539,7 @@ namespace Tridion.ContentManager
                 if (cache != null) tcmUri = (TcmUri)cache.Get(WebDavUrlCacheRegionName, uri);
                 if (tcmUri == null)
                 {
-                    object objclass = GetBLObject("System", false);
+                    object blObject = GetBLObject("System", false);
 
                     try
                     {
@@ -551,7 +551,7 @@ namespace Tridion.ContentManager
                         {
                             try
                             {
-                                IBLSystemST systembl = (IBLSystemST)objclass;
+                                IBLSystemST systembl = (IBLSystemST)blObject;
                                 convertedUri = systembl.ConvertURLToURI(UserContext, uri);
                             }
                             catch (System.Runtime.InteropServices.COMException coex)
@@ -561,7 +561,7 @@ namespace Tridion.ContentManager
                         }
                         finally
                         {
-                            ReleaseBLObject(objclass);
+                            ReleaseBLObject(blObject);
                         }
                     }
                     catch (InvalidUriException invalidUriEx)
@@ -750,10 +750,10 @@ namespace Tridion.ContentManager
 
                 // Resolved by name so that this assembly needs no compile-time reference to
                 // Publishing.
-                Type pubXAclass = asm.GetType("Tridion.ContentManager.Publishing.PublishTransaction");
+                Type publishTransactionType = asm.GetType("Tridion.ContentManager.Publishing.PublishTransaction");
 
-                _typeRegistry.Add(ItemType.PublicationXAction, pubXAclass);
-                _listKindRegistry.Add(pubXAclass, EnumListKind.LK_PUBLICATIONTXS);
+                _typeRegistry.Add(ItemType.PublicationXAction, publishTransactionType);
+                _listKindRegistry.Add(publishTransactionType, EnumListKind.LK_PUBLICATIONTXS);
             }
         }
 
@@ -767,10 +767,10 @@ namespace Tridion.ContentManager
             // The identity of the current thread, which reflects any Windows impersonation in
             // effect.
             string windowsUserName = WindowsIdentity.GetCurrent().Name;
-            object objclass = GetBLObject("System", false);
+            object blObject = GetBLObject("System", false);
             try
             {
-                IBLSecurityST security = (IBLSecurityST) objclass;
+                IBLSecurityST security = (IBLSecurityST) blObject;
 
                 // A null or empty name uses the Windows user. Otherwise the named user is
                 // impersonated, and the Windows user is passed as the second argument.
@@ -784,7 +784,7 @@ namespace Tridion.ContentManager
             }
             finally
             {
-                ReleaseBLObject(objclass);
+                ReleaseBLObject(blObject);
             }
         }
 

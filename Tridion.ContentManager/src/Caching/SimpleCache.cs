@@ -161,14 +161,12 @@ namespace Tridion.ContentManager.Caching
 
         public void Add(string regionName, string key, object value)
         {
-            SimpleCacheRegion scr = GetRegion(regionName);
-            scr.Add(key, value);
+            GetRegion(regionName).Add(key, value);
         }
 
         public object Get(string regionName, string key)
         {
-            SimpleCacheRegion scr = GetRegion(regionName);
-            return scr.Get(key);
+            return GetRegion(regionName).Get(key);
         }
 
         #endregion

@@ -15,7 +15,7 @@ namespace Tridion.ContentManager.Caching
         private int _hits;
         private int _misses;
         private int _maxObjects;
-        private object _addLockObject = new object();
+        private object _lockObject = new object();
         private IDictionary<string, object> _objectMap;         // Key -> Object
         private Queue<string> _keys;                // List with keys inserted order
         /// <summary>
@@ -81,7 +81,7 @@ namespace Tridion.ContentManager.Caching
                 return;
             }
 
-            lock (_addLockObject)
+            lock (_lockObject)
             {
                 // Replacing a value keeps the key's original place in the eviction queue and
                 // leaves all counts unchanged.
@@ -122,7 +122,7 @@ namespace Tridion.ContentManager.Caching
         public object Get(string key)
         {
             // The same lock as Add and Flush, so the map is never read while it is being changed.
-            lock (_addLockObject)
+            lock (_lockObject)
             {
                 object value;
                 if (_objectMap.TryGetValue(key, out value)) // object is in cache
@@ -145,7 +145,7 @@ namespace Tridion.ContentManager.Caching
         {
             // The global count is reduced by this region's count before that count is reset to
             // zero.
-            lock (_addLockObject)
+            lock (_lockObject)
             {
                 _objectMap.Clear();
                 _keys.Clear();

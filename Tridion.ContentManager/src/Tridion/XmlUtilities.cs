@@ -21,12 +21,12 @@ namespace Tridion
         {
             // A new NameTable on every call. The prefixes xlink, xsd and tcm are what XPath
             // expressions using this manager must use.
-            XmlNameTable xnt = new NameTable();
-            XmlNamespaceManager xna = new XmlNamespaceManager(xnt);
-            xna.AddNamespace("xlink", "http://www.w3.org/1999/xlink");
-            xna.AddNamespace("xsd", "http://www.w3.org/2001/XMLSchema");
-            xna.AddNamespace("tcm", "http://www.tridion.com/ContentManager/5.0");
-            return xna;
+            XmlNameTable nameTable = new NameTable();
+            XmlNamespaceManager namespaceManager = new XmlNamespaceManager(nameTable);
+            namespaceManager.AddNamespace("xlink", "http://www.w3.org/1999/xlink");
+            namespaceManager.AddNamespace("xsd", "http://www.w3.org/2001/XMLSchema");
+            namespaceManager.AddNamespace("tcm", "http://www.tridion.com/ContentManager/5.0");
+            return namespaceManager;
         }
 
         public static void SetXLinkAttribute(XmlElement element, string localName, string value)
