@@ -109,11 +109,11 @@ namespace Tridion.ContentManager.ContentManagement
         {
             // Every call makes a server round trip and returns the stored content, not the file
             // queued by ReadFromFile.
-            object blBinary = _session.GetBLObject(_blClassName, false);
+            object blBinaryObject = _session.GetBLObject(_blClassName, false);
             try
             {
-                Interop.TDSBL.IBLBinaryST blBinary1 = (Interop.TDSBL.IBLBinaryST)blBinary;
-                return blBinary1.GetBinaryContent(_session.UserContext, _id);
+                Interop.TDSBL.IBLBinaryST blBinary = (Interop.TDSBL.IBLBinaryST)blBinaryObject;
+                return blBinary.GetBinaryContent(_session.UserContext, _id);
             }
             catch (System.Runtime.InteropServices.COMException comException)
             {
@@ -123,7 +123,7 @@ namespace Tridion.ContentManager.ContentManagement
             {
                 // Released in finally so the business layer object is returned even when the call
                 // throws.
-                _session.ReleaseBLObject(blBinary);
+                _session.ReleaseBLObject(blBinaryObject);
             }
         }
 

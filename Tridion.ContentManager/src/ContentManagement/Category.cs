@@ -108,11 +108,11 @@ namespace Tridion.ContentManager.ContentManagement
 			// A miss, or running with no cache, goes to the server.
 			if (keywordId == null)
 			{
-				object blCategory = GetBLObject(false);
+				object blCategoryObject = GetBLObject(false);
 				try
 				{
-					Interop.TDSBL.CategoryBLST blCategory1 = (Interop.TDSBL.CategoryBLST)blCategory;
-					keywordId = blCategory1.GetKeywordByTitle(UserContext, (string)Id, title);
+					Interop.TDSBL.CategoryBLST blCategory = (Interop.TDSBL.CategoryBLST)blCategoryObject;
+					keywordId = blCategory.GetKeywordByTitle(UserContext, (string)Id, title);
 				}
 				catch (System.Runtime.InteropServices.COMException comException)
 				{
@@ -120,7 +120,7 @@ namespace Tridion.ContentManager.ContentManagement
 				}
 				finally
 				{
-					Session.ReleaseBLObject(blCategory);
+					Session.ReleaseBLObject(blCategoryObject);
 				}
 				if (cache != null)
 				{
@@ -182,11 +182,11 @@ namespace Tridion.ContentManager.ContentManagement
 			// Replaces a null filter with a default one so the filter calls below do not fail.
 			Filter.EnsureInstance(ref filter);
 
-			object blTaxonomy = Session.GetBLObject("Taxonomy", false);
+			object blTaxonomyObject = Session.GetBLObject("Taxonomy", false);
 			try
 			{
-				Interop.TDSBL.IBLTaxonomyST blTaxonomy1 = (Interop.TDSBL.IBLTaxonomyST)blTaxonomy;
-				string listXml = blTaxonomy1.GetListKeywords(UserContext, (string)Id, filter.GetListColumnFilter(),
+				Interop.TDSBL.IBLTaxonomyST blTaxonomy = (Interop.TDSBL.IBLTaxonomyST)blTaxonomyObject;
+				string listXml = blTaxonomy.GetListKeywords(UserContext, (string)Id, filter.GetListColumnFilter(),
 				                                             filter.GetRowFilterXml(), filter.GetKeywordSortType());
 
 				XmlDocument resultDoc = Tridion.XmlUtilities.GetNewXmlDocument();
@@ -199,7 +199,7 @@ namespace Tridion.ContentManager.ContentManagement
 			}
 			finally
 			{
-				Session.ReleaseBLObject(blTaxonomy);
+				Session.ReleaseBLObject(blTaxonomyObject);
 			}
 		}
 
@@ -231,13 +231,13 @@ namespace Tridion.ContentManager.ContentManagement
 		{
 			Filter.EnsureInstance(ref filter);
 
-			object blTaxonomy = Session.GetBLObject("Taxonomy", false);
+			object blTaxonomyObject = Session.GetBLObject("Taxonomy", false);
 			try
 			{
-				Interop.TDSBL.IBLTaxonomyST blTaxonomy1 = (Interop.TDSBL.IBLTaxonomyST)blTaxonomy;
+				Interop.TDSBL.IBLTaxonomyST blTaxonomy = (Interop.TDSBL.IBLTaxonomyST)blTaxonomyObject;
 				// Unlike the keyword list, only the column filter is passed; row filter and sort
 				// settings have no effect here.
-				string listXml = blTaxonomy1.GetListChildCategories(UserContext, (string)Id, filter.GetListColumnFilter());
+				string listXml = blTaxonomy.GetListChildCategories(UserContext, (string)Id, filter.GetListColumnFilter());
 
 				XmlDocument resultDoc = Tridion.XmlUtilities.GetNewXmlDocument();
 				resultDoc.LoadXml(listXml);
@@ -249,7 +249,7 @@ namespace Tridion.ContentManager.ContentManagement
 			}
 			finally
 			{
-				Session.ReleaseBLObject(blTaxonomy);
+				Session.ReleaseBLObject(blTaxonomyObject);
 			}
 		}
 

@@ -125,8 +125,8 @@ namespace Tridion.ContentManager.ContentManagement
 			// Only ID and title are requested, which is all needed to build the Keyword objects.
 			childKeywordFilter.BaseColumns = ListBaseColumns.IdAndTitle;
 			childKeywordFilter.AdditionalColumns.Clear();
-			XmlElement xmlRepresentation = GetListChildKeywords(childKeywordFilter);
-			return this.GetObjectsFromXmlList<Keyword>(xmlRepresentation);
+			XmlElement listElement = GetListChildKeywords(childKeywordFilter);
+			return this.GetObjectsFromXmlList<Keyword>(listElement);
 		}
 
 		/// <summary>
@@ -174,8 +174,8 @@ namespace Tridion.ContentManager.ContentManagement
 			Filter classifiedItemFilter = new Filter(filter);
 			classifiedItemFilter.BaseColumns = ListBaseColumns.IdAndTitle;
 			classifiedItemFilter.AdditionalColumns.Clear();
-			XmlElement xmlRepresentation = GetListClassifiedItems(classifiedItemFilter);
-			return this.GetObjectsFromXmlList<RepositoryLocalObject>(xmlRepresentation);
+			XmlElement listElement = GetListClassifiedItems(classifiedItemFilter);
+			return this.GetObjectsFromXmlList<RepositoryLocalObject>(listElement);
 		}
 
 		/// <summary>

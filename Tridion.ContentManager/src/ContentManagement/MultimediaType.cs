@@ -48,9 +48,9 @@ namespace Tridion.ContentManager.ContentManagement
 			get
 			{
 				// Each child element of FileExtensions is one extension, in document order.
-				XmlElement fileExtensionElement = GetPropertyElement("FileExtensions", false);
+				XmlElement fileExtensionsElement = GetPropertyElement("FileExtensions", false);
 
-				XmlNodeList fileExtensionList = fileExtensionElement.SelectNodes("*");
+				XmlNodeList fileExtensionList = fileExtensionsElement.SelectNodes("*");
 				// The returned list is a new copy; adding to it does not change the stored
 				// extensions.
 				List<string> fileExtensions = new List<string>(fileExtensionList.Count);

@@ -175,8 +175,7 @@ namespace Tridion.ContentManager.ContentManagement
         public T GetNewRootOrganizationalItem<T>() where T : OrganizationalItem
         {
             // Id is this repository, so the new item is placed at the root; nothing is saved.
-            object organizationItem = Activator.CreateInstance(typeof(T), Session, Id);
-            return (T)organizationItem;
+            return (T)Activator.CreateInstance(typeof(T), Session, Id);
         }
 
         /// <summary>
@@ -221,11 +220,7 @@ namespace Tridion.ContentManager.ContentManagement
 
             // Instantiate the object from the constructor that takes an existing
             // ID and a session as its arguments
-            object repositoryObject =
-                Activator.CreateInstance(itemType, scopedTcmUri, Session);
-
-            // Cast it to RepositoryLocalObject and return it
-            return (RepositoryLocalObject)repositoryObject;
+            return (RepositoryLocalObject)Activator.CreateInstance(itemType, scopedTcmUri, Session);
 
         }
 

@@ -103,8 +103,8 @@ namespace Tridion.ContentManager.ContentManagement
 			{
                 // Read from the Context/Publication link of the loaded data and resolved through
                 // the session on every call.
-                XmlElement xmlContexRep = GetContextElement("Publication");
-                string href = XmlUtilities.GetXLinkAttribute(xmlContexRep, "href");
+                XmlElement publicationElement = GetContextElement("Publication");
+                string href = XmlUtilities.GetXLinkAttribute(publicationElement, "href");
                 return (Repository)Session.GetObject(href);
 			}
 		}
@@ -129,8 +129,8 @@ namespace Tridion.ContentManager.ContentManagement
 		{
             get
             {
-                XmlElement xmlContex = GetContextElement("OrganizationalItem");
-                string href = XmlUtilities.GetXLinkAttribute(xmlContex, "href");
+                XmlElement organizationalItemElement = GetContextElement("OrganizationalItem");
+                string href = XmlUtilities.GetXLinkAttribute(organizationalItemElement, "href");
                 TcmUri parentId = new TcmUri(href);
 
                 // An item directly under a Publication has no organizational item in context, so

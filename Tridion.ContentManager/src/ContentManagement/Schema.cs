@@ -166,11 +166,11 @@ namespace Tridion.ContentManager.ContentManagement
 				var schemaData = schema.ToXml(XmlSections.Data);
 				// Released in the finally block on every path. COM failures surface as
 				// KernelException.
-				object objBLSchemaST = GetBLObject(false);
+				object blObject = GetBLObject(false);
 				try
 				{
-					var blObject = (Interop.TDSBL.SchemaBLST)objBLSchemaST;
-					string schemaConverted = blObject.ConvertXSDToFields(UserContext, schemaData.OuterXml, expandEmbeddedFields);
+					var blSchema = (Interop.TDSBL.SchemaBLST)blObject;
+					string schemaConverted = blSchema.ConvertXSDToFields(UserContext, schemaData.OuterXml, expandEmbeddedFields);
 					doc = Tridion.XmlUtilities.GetNewXmlDocument();
 					doc.LoadXml(schemaConverted);
 				}
@@ -180,7 +180,7 @@ namespace Tridion.ContentManager.ContentManagement
 				}
 				finally
 				{
-					Session.ReleaseBLObject(objBLSchemaST);
+					Session.ReleaseBLObject(blObject);
 				}
 
 				if (key != null)

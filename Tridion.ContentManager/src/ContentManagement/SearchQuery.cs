@@ -651,9 +651,7 @@ namespace Tridion.ContentManager.ContentManagement
 							// of day. For example, LastDays of 7 read on the 10th gives the 3rd,
 							// so repeated reads can differ.
 							int months = XmlConvert.ToInt32(lastMonthsElement.InnerText);
-							DateTime start = DateTime.Now;
-							start = start.AddMonths(-months);
-							result = start;
+							result = DateTime.Now.AddMonths(-months);
 						}
 						else
 						{
@@ -661,9 +659,7 @@ namespace Tridion.ContentManager.ContentManagement
 							if (lastDaysElement != null)
 							{
 								int days = XmlConvert.ToInt32(lastDaysElement.InnerText);
-								DateTime start = DateTime.Now;
-								start = start.AddDays(-days);
-								result = start;
+								result = DateTime.Now.AddDays(-days);
 							}
 						}
 					}
@@ -892,18 +888,18 @@ namespace Tridion.ContentManager.ContentManagement
 
 			// The back-end object must be released in the finally block on every path, including a
 			// failed cast.
-			object objBLSearchST = Session.GetBLObject("Search", false);
+			object blObject = Session.GetBLObject("Search", false);
 
 			try
 			{
 				// The token is passed by reference, but its returned value is not used here.
 				String lastUpdateToken = String.Empty;
-				var blSearch = (Interop.TDSBL.SearchBLST)objBLSearchST;
-				String sResult = blSearch.GetSearchResultsEx(Session.UserContext,
+				var blSearch = (Interop.TDSBL.SearchBLST)blObject;
+				String resultXml = blSearch.GetSearchResultsEx(Session.UserContext,
 					startRowIndex, rowEndIndex, ToXml().OuterXml, ref lastUpdateToken);//Throws COMException
 
 				XmlDocument doc = Tridion.XmlUtilities.GetNewXmlDocument();
-				doc.LoadXml(sResult);
+				doc.LoadXml(resultXml);
 				return doc.DocumentElement;
 			}
 			catch (COMException ce)
@@ -914,7 +910,7 @@ namespace Tridion.ContentManager.ContentManagement
 			}
 			finally
 			{
-				Session.ReleaseBLObject(objBLSearchST);
+				Session.ReleaseBLObject(blObject);
 			}
 		}
 

@@ -307,34 +307,34 @@ namespace Tridion.ContentManager.ContentManagement
                 // The URI keeps item, type and publication and sets version 0. Because 0 passes
                 // the Id.Version >= 0 test, the nested Load on that object returns early and
                 // cannot recurse.
-                VersionedItem fake = (VersionedItem)Session.GetObject(uri.ToString());
-                fake.Load(flags);
+                VersionedItem dynamicVersion = (VersionedItem)Session.GetObject(uri.ToString());
+                dynamicVersion.Load(flags);
 
-                // optionally check more conditions
-                bool more = true;
+                // optionally check useDynamicVersion conditions
+                bool useDynamicVersion = true;
                 // With CheckLockUser set, this object takes over state only when the lock belongs
                 // to the session user. A lock with no user fails as well.
-                if (context.CheckLockUser && (fake.CheckOutUser == null || !fake.CheckOutUser.Equals(Session.User)))
+                if (context.CheckLockUser && (dynamicVersion.CheckOutUser == null || !dynamicVersion.CheckOutUser.Equals(Session.User)))
                 {
-                    more = false;
+                    useDynamicVersion = false;
                 }
-                else if (context.MinApprovalStatus != null && fake is IWorkflowItem)
+                else if (context.MinApprovalStatus != null && dynamicVersion is IWorkflowItem)
                 {
                     // Reached only when the lock-user test passed or was off. Items without
                     // workflow skip this test.
-                    ApprovalStatus status = ((IWorkflowItem)fake).ApprovalStatus;
+                    ApprovalStatus status = ((IWorkflowItem)dynamicVersion).ApprovalStatus;
                     // A Position lower than the minimum status rejects the version-0 object.
                     if (status.Position < context.MinApprovalStatus.Position)
                     {
-                        more = false;
+                        useDynamicVersion = false;
                     }
                 }
 
-                if (more)
+                if (useDynamicVersion)
                 {
                     // Only when every enabled check passes does this object take over state from
                     // the version-0 object.
-                    CloneState(fake);
+                    CloneState(dynamicVersion);
                 }
             }
         }        
