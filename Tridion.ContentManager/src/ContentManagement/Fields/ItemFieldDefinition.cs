@@ -139,9 +139,9 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 
             if (_description != null)
             {
-                XmlElement desccriptionElement = XmlUtilities.CreateTcmElement(doc, "Description");
-                desccriptionElement.InnerText = _description;
-                definitionElement.AppendChild(desccriptionElement);
+                XmlElement descriptionElement = XmlUtilities.CreateTcmElement(doc, "Description");
+                descriptionElement.InnerText = _description;
+                definitionElement.AppendChild(descriptionElement);
             }
 
             if (_customUrl != null)

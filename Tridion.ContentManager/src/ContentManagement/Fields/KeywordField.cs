@@ -84,13 +84,13 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             foreach (XmlElement xmlElement in GetFieldElements(parentElement))
             {
                 // Find the keyword from the XLink
-                string xLinkKeyword = XmlUtilities.GetXLinkAttribute(xmlElement, "href");
+                string keywordHref = XmlUtilities.GetXLinkAttribute(xmlElement, "href");
                 Keyword keyword;
-                if (!string.IsNullOrEmpty(xLinkKeyword))
+                if (!string.IsNullOrEmpty(keywordHref))
                 {
                     // The cast throws InvalidCastException if the link names something other than
                     // a Keyword.
-                    keyword = (Keyword)Session.GetObject(xLinkKeyword);
+                    keyword = (Keyword)Session.GetObject(keywordHref);
                 }
                 else
                 {

@@ -69,10 +69,10 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 			_category = (Category)session.GetObject(categoryElement);
 
 			//DefaultValue
-			XmlElement userElement = schemaFieldElement["DefaultValue", "http://www.tridion.com/ContentManager/5.0"];
-			if (userElement != null)
+			XmlElement defaultValueElement = schemaFieldElement["DefaultValue", "http://www.tridion.com/ContentManager/5.0"];
+			if (defaultValueElement != null)
 			{
-				_defaultValue = (Keyword)session.GetObject(userElement);
+				_defaultValue = (Keyword)session.GetObject(defaultValueElement);
 			}
 
 			//List
@@ -107,9 +107,9 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 			//DefaultValue
 			if (_defaultValue != null)
 			{
-				XmlElement userElement = XmlUtilities.CreateTcmElement(doc, "DefaultValue");
-				_defaultValue.WriteXLink(userElement);
-				definitionElement.AppendChild(userElement);
+				XmlElement defaultValueElement = XmlUtilities.CreateTcmElement(doc, "DefaultValue");
+				_defaultValue.WriteXLink(defaultValueElement);
+				definitionElement.AppendChild(defaultValueElement);
 			}
 
 			//List

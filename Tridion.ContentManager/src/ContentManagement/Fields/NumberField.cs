@@ -68,11 +68,9 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 
 			foreach (double value in _values)
 			{
-				double valueToWrite = value;
-
 				XmlElement fieldElement = ownerDocument.CreateElement(Name, namespaceUri);
 				// Written in XML format, e.g. 2.5 becomes "2.5" regardless of the current culture.
-				fieldElement.InnerText = XmlConvert.ToString(valueToWrite);
+				fieldElement.InnerText = XmlConvert.ToString(value);
 				parentElement.AppendChild(fieldElement);
 			}
 		}
@@ -86,14 +84,12 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 			StringBuilder sb = new StringBuilder();
 			foreach (double value in _values)
 			{
-				double valueToWrite = value;
-
 				if (sb.Length > 0)
 				{
 					sb.AppendLine();
 				}
 				// Unlike the XML output, this uses the current culture, so 2.5 may show as "2,5".
-				sb.Append(valueToWrite.ToString());
+				sb.Append(value.ToString());
 			}
 			return sb.ToString();
 		}

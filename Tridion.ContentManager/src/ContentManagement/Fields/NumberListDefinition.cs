@@ -73,9 +73,8 @@ namespace Tridion.ContentManager.ContentManagement.Fields
                 XmlDocument xmlDoc = parentElement.OwnerDocument;
                 foreach (double entry in _entries)
                 {
-                    double value = (double) entry;
                     XmlElement entryElement = XmlUtilities.CreateTcmElement(xmlDoc, "Entry");
-                    entryElement.InnerText = XmlConvert.ToString(value);
+                    entryElement.InnerText = XmlConvert.ToString(entry);
                     listElement.AppendChild(entryElement);
                 }
             }

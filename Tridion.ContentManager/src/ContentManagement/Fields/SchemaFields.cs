@@ -45,12 +45,12 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             _rootElementName = schema.RootElementName;
 
             // Get the Related XSD information
-            XmlElement xsdElement = schema.GetTridionWebSchemaXml(false);
+            XmlElement schemaXml = schema.GetTridionWebSchemaXml(false);
             XmlNamespaceManager nsmgr = XmlUtilities.GetNamespaceManager();
 
             // Paths are resolved through the shared namespace manager, which must map the tcm
             // prefix.
-            XmlElement fieldsElement = (XmlElement)xsdElement.SelectSingleNode("tcm:Data/tcm:Fields", nsmgr);
+            XmlElement fieldsElement = (XmlElement)schemaXml.SelectSingleNode("tcm:Data/tcm:Fields", nsmgr);
             if (fieldsElement != null)
             {
                 _fields = new List<ItemFieldDefinition>();
@@ -63,7 +63,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
                 }
             }
 
-            XmlElement metadataFieldsElement = (XmlElement)xsdElement.SelectSingleNode("tcm:Data/tcm:MetadataFields", nsmgr);
+            XmlElement metadataFieldsElement = (XmlElement)schemaXml.SelectSingleNode("tcm:Data/tcm:MetadataFields", nsmgr);
             if (metadataFieldsElement != null)
             {
                 _metadataFields = new List<ItemFieldDefinition>();
@@ -143,7 +143,7 @@ namespace Tridion.ContentManager.ContentManagement.Fields
             try
             {
                 SchemaBLST schemaBLST = (SchemaBLST)schemaBL;
-                xsdString = ((_SchemaBLST)schemaBLST).ConvertFieldsToXSD(_session.UserContext, xmlDoc.OuterXml, _namespaceUri, _rootElementName, null);
+                xsdString = schemaBLST.ConvertFieldsToXSD(_session.UserContext, xmlDoc.OuterXml, _namespaceUri, _rootElementName, null);
             }
             catch (COMException e)
             {

@@ -164,31 +164,31 @@ namespace Tridion.ContentManager.ContentManagement.Fields
 			// zero.
 			if (_minLength.HasValue)
 			{
-				XmlElement minLength = XmlUtilities.CreateTcmElement(ownerDocument, "MinLength");
-				minLength.InnerText = XmlConvert.ToString(_minLength.Value);
-				fieldElement.AppendChild(minLength);
+				XmlElement minLengthElement = XmlUtilities.CreateTcmElement(ownerDocument, "MinLength");
+				minLengthElement.InnerText = XmlConvert.ToString(_minLength.Value);
+				fieldElement.AppendChild(minLengthElement);
 			}
 
 			if (_maxLength.HasValue)
 			{
-				XmlElement maxLength = XmlUtilities.CreateTcmElement(ownerDocument, "MaxLength");
-				maxLength.InnerText = XmlConvert.ToString(_maxLength.Value);
-				fieldElement.AppendChild(maxLength);
+				XmlElement maxLengthElement = XmlUtilities.CreateTcmElement(ownerDocument, "MaxLength");
+				maxLengthElement.InnerText = XmlConvert.ToString(_maxLength.Value);
+				fieldElement.AppendChild(maxLengthElement);
 			}
 
 			// An empty DefaultValue string is still written; only null suppresses the element.
 			if (_defaultValue != null)
 			{
-				XmlElement defaultValue = XmlUtilities.CreateTcmElement(ownerDocument, "DefaultValue");
-				defaultValue.InnerText = _defaultValue;
-				fieldElement.AppendChild(defaultValue);
+				XmlElement defaultValueElement = XmlUtilities.CreateTcmElement(ownerDocument, "DefaultValue");
+				defaultValueElement.InnerText = _defaultValue;
+				fieldElement.AppendChild(defaultValueElement);
 			}
 
 			if (_pattern != null)
 			{
-				XmlElement pattern = XmlUtilities.CreateTcmElement(ownerDocument, "Pattern");
-				pattern.InnerText = _pattern;
-				fieldElement.AppendChild(pattern);
+				XmlElement patternElement = XmlUtilities.CreateTcmElement(ownerDocument, "Pattern");
+				patternElement.InnerText = _pattern;
+				fieldElement.AppendChild(patternElement);
 			}
 
 			// The list is written only if it was read or List was accessed, since the getter
