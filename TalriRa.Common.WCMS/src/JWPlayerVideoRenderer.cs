@@ -58,8 +58,7 @@ namespace TalriRa.Common.WCMS
       {
         // Check if this template is called with in a Page context
         // Get the output item of the page
-        string OutputName = "Output";
-        var outputItem = package.GetByName(OutputName);
+        var outputItem = package.GetByName(Package.OutputName);
         if (outputItem.Type == PackageItemType.String || outputItem.Type == PackageItemType.Stream)
         {
           Logger.Debug("Start rendering video components.");
@@ -76,7 +75,7 @@ namespace TalriRa.Common.WCMS
           //each file by index rather than name...
           package.Remove(outputItem);
           outputItem.SetAsString(transformedOutputItem);
-          package.PushItem(OutputName, outputItem);
+          package.PushItem(Package.OutputName, outputItem);
         }
       }
 
@@ -111,8 +110,8 @@ namespace TalriRa.Common.WCMS
       var pattern = patternPart1 + patternPart2 + patternPart3 + patternPart4;//"(<a[^>]+?tridion:href[^>]+?(?<x>>).*?\k<x>)";
 
       // It could be that links are broken over multiple lines, that is why we use this option
-      var styleOptions = RegexOptions.Singleline | RegexOptions.Compiled;
-      Regex regex = new Regex(pattern, styleOptions);
+      var regexOptions = RegexOptions.Singleline | RegexOptions.Compiled;
+      Regex regex = new Regex(pattern, regexOptions);
 
       // Walk through the items
       foreach (var match in TemplateUtilities.GetRegexMatches(input, regex))
@@ -286,7 +285,7 @@ namespace TalriRa.Common.WCMS
       if (testComponent != null)
       {
         // The comparison is an exact, case-sensitive match on the schema title.
-        if (testComponent.Schema.Title.ToString() == VIDEO_SCHEMA_NAME_1 || testComponent.Schema.Title.ToString() == VIDEO_SCHEMA_NAME_2)
+        if (testComponent.Schema.Title == VIDEO_SCHEMA_NAME_1 || testComponent.Schema.Title == VIDEO_SCHEMA_NAME_2)
         {
           //this is a link to a video file, so we need to embed it.
           isVideoLink = true;

@@ -59,7 +59,7 @@ namespace TalriRa.Common.WCMS.Base{
 			if (trackingKeywords.Count > 0)
 			{
 
-				string componentkeyword = componentUri.ToString();
+				string componentUriText = componentUri.ToString();
 				StringBuilder sb = new StringBuilder(tag.Text.Length);
 				sb.Append(tag.Text);
 				// This has an extra parameter (comuri=)
@@ -68,7 +68,7 @@ namespace TalriRa.Common.WCMS.Base{
 					Logger.Info("adding tcdl incrementer for keyword: " + trackingKeyword.Title);
 					// The keyword title is escaped because it goes into an XML attribute value.
 					// The component URI is written as it stands.
-					sb.AppendFormat("<tcdl:IncrementTrackingKey name=\"{0}\" tcmURI=\"{1}\"/>",SecurityElement.Escape(trackingKeyword.Title), componentkeyword);
+					sb.AppendFormat("<tcdl:IncrementTrackingKey name=\"{0}\" tcmURI=\"{1}\"/>",SecurityElement.Escape(trackingKeyword.Title), componentUriText);
 				}
 				tag.Text = sb.ToString();
 			}
@@ -106,15 +106,15 @@ namespace TalriRa.Common.WCMS.Base{
 				if (template != null)
 				{
 					// Determine categories and keywords set on publication level
-					IList<TcmUri> pubTrackingCategories = new List<TcmUri>();
+					IList<TcmUri> trackingCategoryIds = new List<TcmUri>();
 					// The categories come from the component template's tracking settings, and
 					// only their IDs are compared below.
-					foreach (Category pubTrackingCategory in template.TrackingCategories)
+					foreach (Category trackingCategory in template.TrackingCategories)
 					{
-						pubTrackingCategories.Add(pubTrackingCategory.Id);
+						trackingCategoryIds.Add(trackingCategory.Id);
 					}
 					// Since we are filtering on Categories only those that are set in the PUB level are applicable
-					if (pubTrackingCategories.Count > 0)
+					if (trackingCategoryIds.Count > 0)
 					{
 						Component component = m_Engine.GetObject(componentUri) as Component;
 						if (component != null)
@@ -123,7 +123,7 @@ namespace TalriRa.Common.WCMS.Base{
 							{
 								// The WebDAV url is not not localized so we need ot localize it now
 								TcmUri usedKeywordOrganizationalItemUri = m_Engine.LocalizeUri(usedKeyword.OrganizationalItem.Id);
-								if (pubTrackingCategories.Contains(usedKeywordOrganizationalItemUri))
+								if (trackingCategoryIds.Contains(usedKeywordOrganizationalItemUri))
 								{
 									trackingKeywords.Add(usedKeyword);
 								}

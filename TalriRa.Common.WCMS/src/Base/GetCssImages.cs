@@ -31,8 +31,7 @@ namespace TalriRa.Common.WCMS.Base
             string uri = (page.ContextRepository as Publication).RootFolder.WebDavUrl;
 
             // Remove the last part of the publication uri, this will be the publication name
-            int ix = uri.LastIndexOf("/");
-            uri = uri.Substring(0, ix);
+            uri = uri.Substring(0, uri.LastIndexOf("/"));
 
             // Get the specified binaries folder path from the package
             string backgroundFolderPath = package.GetValue("ImageFolderPath");
@@ -49,7 +48,7 @@ namespace TalriRa.Common.WCMS.Base
                 Logger.Error(string.Format("Could not find folder {0} in CMS. Exiting...", backgroundFolderPath));
                 return;
             }
-            Logger.Debug("Localizing folder uri to: " + (string)engine.LocalizeUri(folder.Id));
+            Logger.Debug("Localizing folder uri to: " + engine.LocalizeUri(folder.Id));
 
             // localize the uri of the folder to the target publication
             folder = engine.GetObject(engine.LocalizeUri(folder.Id)) as Folder;

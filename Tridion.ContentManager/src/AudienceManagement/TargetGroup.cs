@@ -79,21 +79,19 @@ namespace Tridion.ContentManager.AudienceManagement
                 // Later reads of the property do not go back to the XML.
                 if (_conditions == null)
                 {
-                    XmlElement conditions = GetPropertyElement("Conditions", false);
+                    XmlElement conditionsElement = GetPropertyElement("Conditions", false);
                     // Every child element of Conditions becomes one Condition, in document order.
                     // The remark shows target group and tracking keyword conditions mixed in one
                     // list.
-                    XmlNodeList nodeList = conditions.SelectNodes("*");
+                    XmlNodeList nodeList = conditionsElement.SelectNodes("*");
                     // Sized to the number of child elements, so the list never grows while it is
                     // filled.
                     _conditions = new List<Condition>(nodeList.Count);
-                    Condition condition;
                     foreach (XmlElement conditionElement in nodeList)
                     {
                         // The whole element is handed over, so Condition.CreateInstance decides
                         // the concrete Condition type from it.
-                        condition = Condition.CreateInstance(conditionElement, Session);
-                        _conditions.Add(condition);
+                        _conditions.Add(Condition.CreateInstance(conditionElement, Session));
                     }
                 }
                 return _conditions;

@@ -92,12 +92,12 @@ namespace Tridion.ContentManager.CommunicationManagement
                 // The dynamic template shares the Content element with PublisherScript, stored in
                 // a sibling DynamicTemplate child.
                 XmlElement xmlElemContent = GetPropertyElement("Content", false);
-                XmlElement xmlElemDynamicScript =
+                XmlElement xmlElemDynamicTemplate =
                     xmlElemContent["DynamicTemplate", "http://www.tridion.com/ContentManager/5.0"];
                 // Do not return null ever, same as other string properties.
-                if (xmlElemDynamicScript == null) return string.Empty;
+                if (xmlElemDynamicTemplate == null) return string.Empty;
 
-                string script = xmlElemDynamicScript.InnerText;
+                string script = xmlElemDynamicTemplate.InnerText;
                 // Includes are expanded only when the object was loaded with the Expanded flag;
                 // otherwise the raw script with its xsl:include elements is returned.
                 if (!string.IsNullOrEmpty(script) && ((LoadFlags & LoadFlags.Expanded) != 0))
@@ -119,18 +119,18 @@ namespace Tridion.ContentManager.CommunicationManagement
                 // appended.
                 XmlElement contentElem = GetPropertyElement("Content", true);
                 XmlDocument xmlDocument = contentElem.OwnerDocument;
-                XmlElement publisherScriptElem =
+                XmlElement dynamicTemplateElem =
                     contentElem["DynamicTemplate", "http://www.tridion.com/ContentManager/5.0"];
-                // There is no root element yet, create it.
-                if (publisherScriptElem == null)
+                // There is no DynamicTemplate element yet, create it.
+                if (dynamicTemplateElem == null)
                 {
-                    publisherScriptElem = XmlUtilities.CreateTcmElement(xmlDocument, "DynamicTemplate");
-                    contentElem.AppendChild(publisherScriptElem);
+                    dynamicTemplateElem = XmlUtilities.CreateTcmElement(xmlDocument, "DynamicTemplate");
+                    contentElem.AppendChild(dynamicTemplateElem);
                 }
 
                 // The setter always stores the text as given; expansion happens only in the
                 // getter.
-                publisherScriptElem.InnerText = value;
+                dynamicTemplateElem.InnerText = value;
             }
         }
 

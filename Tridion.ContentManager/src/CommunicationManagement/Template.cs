@@ -112,7 +112,7 @@ namespace Tridion.ContentManager.CommunicationManagement
                 XmlElement xmlElemContent = GetPropertyElement("Content", true);
                 XmlElement xmlElemScript =
                     xmlElemContent["PublisherScript", "http://www.tridion.com/ContentManager/5.0"];
-                // There is no root element yet, create it.
+                // There is no PublisherScript element yet, create it.
                 if (xmlElemScript == null)
                 {
                     // The script element is created on the first write only; later writes replace

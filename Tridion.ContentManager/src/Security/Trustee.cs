@@ -79,8 +79,7 @@ namespace Tridion.ContentManager.Security
             {
                 // XmlConvert.ToBoolean accepts "true", "false", "1" and "0", and throws
                 // FormatException on any other text.
-                XmlAttribute xa = GetRootAttribute("IsPredefined");
-                return XmlConvert.ToBoolean(xa.Value);
+                return XmlConvert.ToBoolean(GetRootAttribute("IsPredefined").Value);
             }
         }
 
